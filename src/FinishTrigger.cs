@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class FinishTrigger : MonoBehaviour
+{
+	/// <summary>
+	/// The name of the next level.
+	/// </summary>
+	public string nextLevel = string.Empty;
+
+	void OnTriggerEnter(Collider other)
+	{
+		// Tag "Player" is required; the entering collider must also hold PlayerInputController.
+		if(other.tag == "Player")
+		{
+			//Block player input
+			other.GetComponent<PlayerInputController>().PlayerLock(true, true);
+			
+			Fader.FadeOut();
+
+			// The one-second wait lets the fade finish before the level changes.
+			Invoke("LoadNext", 1.0f);
+		}
+	}
+
+	void LoadNext()
+	{
+		// An empty name leaves the player locked on a faded screen.
+		if(nextLevel != string.Empty)
+		{
+			Game.LoadLevel(nextLevel);
+		}
+	}
+
+	void OnDrawGizmos()
+	{
+		Gizmos.DrawIcon(transform.position, "FinishPoint.tif");
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+[ExecuteInEditMode()]
+public class GravityAffectedObject : MonoBehaviour 
+{
+    public float speed = 0.0f;
+    public Vector3 limit = Vector3.zero;
+
+    private Bounds limitBox = new Bounds();
+
+    void Start()
+    {
+        // The box takes the start position as its minimum, so limit needs non-negative components
+        // or the box is inverted.
+        limitBox.SetMinMax(transform.position, transform.position + limit);
+    }
+
+    void OnDrawGizmosSelected()
+    {
+        Gizmos.color = Color.blue;
+        Gizmos.DrawWireCube(limitBox.center, limitBox.size);
+    }
+
+	void Update () 
+    {
+        // The object moves only while inside the box. After one step outside it stops for good,
+        // slightly past the edge.
+        if (limitBox.Contains(transform.position) == true)
+        {
+            // The unnormalised gravity vector is used, so a stronger gravity moves the object
+            // faster.
+            transform.Translate(Physics.gravity * Time.deltaTime * speed);
+        }
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Comportamiento en Idle específico para los "WallDroids". Sólo cierra su puerta
+/// volviendo luego al estado de inactividad. También disminuye su potencia IR.
+/// </summary>
+public class RetreatController : IdleController {
+	public float toIdleTime = 1;
+	
+	/// <summary>
+	/// No close animation is played. Only the power and the collider follow toIdleTime.
+	/// </summary>
+	protected override IEnumerator EnableCoroutine() {
+		AI.PowerTo(1, toIdleTime);
+		yield return new WaitForSeconds(toIdleTime * colliderActivationRatio);
+		AI.hitCollider.enabled = false;
+		// Ends without calling OnIdle, so BasicAI stays in the Closing state.
+		yield return new WaitForSeconds(toIdleTime * (1 - colliderActivationRatio));
+	}
+}

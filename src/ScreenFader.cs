@@ -1,0 +1,54 @@
+using UnityEngine;
+
+public class ScreenFader : MonoBehaviour {
+
+	bool fading = false;
+	float timeLeft = 0;
+	
+	public float TimeToFade = 1;
+	
+	Color targetColor = Color.black;	
+	
+	private void Update () {
+		
+		
+		if (Input.GetKeyUp(KeyCode.Keypad4) ){
+			FadeIn();
+		}else if (Input.GetKeyUp(KeyCode.Keypad6) ) {
+			FadeOut();
+		}
+		
+		
+		// Stops once one second has passed regardless of TimeToFade.
+		if(timeLeft >= 1){
+			fading = false;
+		}
+		
+		if(fading){
+			// Lerps from the current color each frame with a growing factor, so the fade eases out
+			// toward the target.
+			guiTexture.color = Color.Lerp(guiTexture.color, targetColor, timeLeft / TimeToFade);
+			timeLeft += Time.deltaTime;
+		}
+		
+	}
+	
+	private void FadeIn () {
+		timeLeft = 0;
+
+		targetColor = guiTexture.color;
+		// Fading in here darkens to 60% alpha; FadeOut clears to fully transparent.
+		targetColor.a = 0.6f;
+		fading = true;		
+	}
+	
+	private void FadeOut () {
+		timeLeft = 0;
+
+		targetColor = guiTexture.color;
+		targetColor.a = 0;
+		fading = true;		
+	}
+	
+	
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class SpriteAnimator : MonoBehaviour {
+
+    public int columns = 4;
+    public int rows = 4;
+    public float fps = 5;
+
+    private int rowNumber;
+    private int columnNumber;
+    private int count;
+
+    private Vector2 offset = Vector2.zero;
+	
+	// Update is called once per frame
+	void Update () {
+        SetAnimationSprite(columns, rows, rowNumber, columnNumber, columns, count);
+        count++;
+	}
+
+    /// <summary>
+    /// The last two parameters are used as tile count and current index despite their names; the
+    /// caller passes columns and the frame counter.
+    /// </summary>
+    void SetAnimationSprite(int columns, int rows, int rowNumber, int columnNum, int Count, int fps) {
+        int index = fps;
+
+        // Only the first row cycles because the count is wrapped by columns, so vIndex stays 0.
+        index %= Count;
+
+        //Size of every tile
+        Vector2 size = new Vector2(1.0f / columns, 1.0f / rows);
+
+        //split into horizontal and vertical index
+        int uIndex = index % columns;
+        int vIndex = index / columns;
+
+        //build offset
+        offset = new Vector2((uIndex + columnNum) * size.x, 1.0f - size.y - (vIndex + rowNumber) * size.y);
+
+        renderer.material.SetTextureOffset("_MainTex", offset);
+        renderer.material.SetTextureScale("_MainTex", size);
+    }
+}
