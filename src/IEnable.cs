@@ -1,7 +1,7 @@
    /// <summary>
-   /// Gives a common on/off query and switch to hubs and line segments.
+   /// Gives a common on/off switch to hubs, line segments and the weapon's secondary fire.
    /// </summary>
    interface IEnable {
-    bool IsEnabled();
-    void Enable(bool enable);
+    void Enable();
+    void Disable();
 }

@@ -201,6 +201,7 @@ public class MouseLookLerp : MonoBehaviour {
     public void SetTarget(GameObject target)
     {
         viewTarget = target;
+        lookAtTarget = true;
     }
 
     public void RemoveTarget(GameObject target)

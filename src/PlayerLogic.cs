@@ -37,6 +37,16 @@ public class PlayerLogic : UnityBehaviour
 		StartCoroutine(UpdateCoroutine());
 	}
 	
+	void OnEnable ()
+	{
+		Messenger.AddListener("HideWeapon", WeaponHide);
+	}
+
+	void OnDisable ()
+	{
+		Messenger.RemoveListener("HideWeapon", WeaponHide);
+	}
+
 	public void OnWeaponPickup ()
 	{
 		Weapon wep = FindObjectOfType (typeof(Weapon)) as Weapon;

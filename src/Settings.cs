@@ -12,7 +12,7 @@ public class Settings : MonoBehaviour {
 	private const int defaultDifficultyLevel = 2;
 	
 	/// <summary>
-	/// Applies stored screen and quality, then survives scene loads so OnApplicationQuit can save.
+	/// Applies stored screen, quality and sound, then survives scene loads so OnApplicationQuit can save.
 	/// </summary>
 	private void Awake() {
 		Read();
@@ -34,8 +34,8 @@ public class Settings : MonoBehaviour {
 		
 		QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("Quality", defaultQualityLevel));
 		
-		float volume = PlayerPrefs.GetFloat("Volume", defaultSoundVolume);
-		bool mute = PlayerPrefs.GetInt("Mute", defaultMuteSound) == 1;
+		Sound.mute = PlayerPrefs.GetInt("Mute", defaultMuteSound) == 1;
+		Sound.volume = PlayerPrefs.GetFloat("Volume", defaultSoundVolume);
 		float sensitivity = PlayerPrefs.GetFloat("sensitivity", defaultMouseSensitivity);
 		int difficulty = PlayerPrefs.GetInt("difficulty", defaultDifficultyLevel);
 	}

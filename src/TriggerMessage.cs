@@ -9,10 +9,6 @@ public class TriggerMessage : TriggerableObject
 
 	public string messageText = string.Empty;
 
-	/// <summary>
-	/// TriggerableObject's enter handling calls only the Transform overload, so this Collider
-	/// overload is not called from there.
-	/// </summary>
 	protected override void OnEnter(Collider other)
 	{
 		// A delay of 0 still waits until the next frame.

@@ -22,6 +22,7 @@ public class TriggerableObject : UnityBehaviour
 
 			// The parent is passed, so the player's collider must sit on a child; a root collider
 			// gives null.
+			OnEnter(other);
 			OnEnter(other.transform.parent);
 		}
 	}
@@ -30,6 +31,7 @@ public class TriggerableObject : UnityBehaviour
 	{
 		if(!playerOnly || (playerOnly && other.tag == "Player" && Game.IsPlayerAlive()))
 		{
+			OnExit(other);
 			OnExit(other.transform.parent);
 
 			triggered = true;

@@ -74,7 +74,6 @@ public class UnityBehaviour : MonoBehaviour
 
 	public static I[] FindObjectsOfInterface<I>() where I : class
 	{
-		// Always returns an empty array.
-		return new I[0];
+		return System.Array.ConvertAll(FindObjectsOfInterface(typeof(I).FullName), behaviour => behaviour as I);
 	}
 }

@@ -17,11 +17,11 @@ public static class Utility {
 		obj.active = false;
 	}
 	
-	public static void SetActive(GameObject obj) {
+	public static void SetActive(this GameObject obj) {
 		obj.SetActiveRecursively(true);
 	}
 
-	public static void SetInactive(GameObject obj) {
+	public static void SetInactive(this GameObject obj) {
 		obj.SetActiveRecursively(false);
 	}
 

@@ -137,7 +137,7 @@ public class Weapon : MonoBehaviour
 	
 	void UpdateCrosshair()
 	{
-		var hit = ShotHandler.CameraHit();
+		var hit = hitInfo = ShotHandler.CameraHit();
 		
 		// Default texture only over a gravity surface; a miss or other surface shows Denied.
 		if(hit.transform != null && Utility.IsGravitySurface(hit.transform))

@@ -1,0 +1,8 @@
+/// <summary>
+/// Indexes of GUIMainObject.guiScenes.
+/// </summary>
+public enum GuiScenes
+{
+	GuiIngameIntro,
+	GuiMessage
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Told when the gravity direction has changed.
+/// </summary>
+public interface IGravityListener
+{
+	void OnGravityChanged();
+}

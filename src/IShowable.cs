@@ -1,0 +1,5 @@
+public interface IShowable
+{
+	void Show();
+	void Hide();
+}

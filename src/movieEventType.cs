@@ -1,0 +1,11 @@
+/// <summary>
+/// What a MovieEvent does when CameraManager reaches its start time.
+/// </summary>
+public enum movieEventType
+{
+	cameraSwitch,
+	callScript,
+	fadeIn,
+	fadeOut,
+	fadeInOut
+}
