@@ -21,7 +21,8 @@ public class iTween : MonoBehaviour
 
 	Kind kind;
 	Hashtable args;
-	float time, elapsed;
+	float time, elapsed, lastTime;
+	int lastFrame;
 	EaseType ease;
 	int loop;                     // 0 none, 1 loop, 2 pingPong
 	bool begun, reverse, dead, local, relative;
@@ -57,7 +58,7 @@ public class iTween : MonoBehaviour
 	// Removes every tween on the object (not its children), without completion messages.
 	public static void Stop(GameObject target)
 	{
-		foreach (iTween t in target.GetComponents<iTween>()) t.Kill();
+		foreach (iTween t in target.GetComponents<iTween>()) t.Kill(true);
 	}
 
 	public static int Count(GameObject target)
@@ -143,6 +144,8 @@ public class iTween : MonoBehaviour
 		t.args = h;
 		t.time = h.ContainsKey("time") ? F(h["time"]) : 1f;
 		t.elapsed = h.ContainsKey("delay") ? -F(h["delay"]) : 0f;
+		t.lastFrame = Time.frameCount;
+		t.lastTime = Time.time;
 		t.ease = EaseType.easeOutExpo;
 		object e = h["easetype"];
 		if (e is EaseType et) t.ease = et;
@@ -152,9 +155,13 @@ public class iTween : MonoBehaviour
 		t.local = h["islocal"] is bool b && b;
 	}
 
-	void Kill()
+	// Stop first brings a tween that is due to run this frame up to the current time (no completion
+	// message), so what it leaves does not depend on the order of the Updates. A tween replaced by a
+	// new one of its kind just ends, so the new one starts from what the object holds now.
+	void Kill(bool catchUp = false)
 	{
 		if (dead) return;
+		if (catchUp && args != null && lastFrame == Time.frameCount - 1 && enabled && gameObject.active) Advance(Time.time - lastTime, true);
 		dead = true;
 		Destroy(this);
 	}
@@ -163,7 +170,14 @@ public class iTween : MonoBehaviour
 	{
 		if (dead) return;
 		if (args == null) { Kill(); return; }   // an uninitialized copy, e.g. from Instantiate
-		elapsed += Time.deltaTime;
+		if (lastFrame != Time.frameCount) Advance(Time.deltaTime, false);
+	}
+
+	void Advance(float dt, bool stopping)
+	{
+		lastFrame = Time.frameCount;
+		lastTime = Time.time;
+		elapsed += dt;
 		if (!begun)
 		{
 			if (elapsed < 0f) return;
@@ -174,6 +188,7 @@ public class iTween : MonoBehaviour
 		{
 			// A cycle ends in this frame exactly on its end; a loop gives the rest of the time to the next cycle.
 			Apply(reverse ? 0f : 1f);
+			if (stopping) return;
 			if (loop == 0 || time <= 0f) { Finish(); return; }
 			elapsed = Mathf.Max(0f, elapsed - time) % time;
 			if (loop == 2) reverse = !reverse;

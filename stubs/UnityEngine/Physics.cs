@@ -183,9 +183,9 @@ namespace UnityEngine
 	{
 		float m_Mass = 1f;
 		Vector3 m_Velocity, m_AngularVelocity;
-		[NonSerialized] internal Vector3 force, accel, impulse, velChange, kinVel, prevPos, movePos;
+		[NonSerialized] internal Vector3 force, accel, impulse, velChange, kinVel, movePos;
 		[NonSerialized] internal Quaternion moveRot;
-		[NonSerialized] internal bool sleeping, hasMove, hasRot, hasPrev, pinned;
+		[NonSerialized] internal bool sleeping, hasMove, hasRot, pinned;
 		public float mass { get { return m_Mass; } set { m_Mass = Mathf.Max(value, 1e-7f); } }
 		public float drag { get; set; }
 		public float angularDrag { get; set; } = 0.05f;
@@ -264,7 +264,7 @@ namespace UnityEngine
 
 		sealed class Shape
 		{
-			public Collider c; public Rigidbody body; public Vector3 min, max; public int id;
+			public Collider c; public Rigidbody body; public Vector3 min, max; public int id, index;
 			public Shape(Collider c, Rigidbody b) { this.c = c; body = b; id = c.GetInstanceID(); c.WorldBox(out min, out max); }
 		}
 		sealed class Pair
@@ -406,11 +406,12 @@ namespace UnityEngine
 			var moving = new List<Rigidbody>();
 			foreach (Rigidbody b in bodies)
 			{
-				if (b.hasMove) { b.hasMove = false; b.transform.position = b.movePos; }
+				// MovePosition teleports at the step; a kinematic body pushes with the velocity of that move.
+				b.kinVel = Vector3.zero;
+				if (b.hasMove) { b.hasMove = false; if (b.isKinematic) b.kinVel = (b.movePos - b.transform.position) / dt; b.transform.position = b.movePos; }
 				if (b.hasRot) { b.hasRot = false; b.transform.rotation = b.moveRot; }
-				Vector3 p = b.transform.position;
-				b.kinVel = b.isKinematic && b.hasPrev ? (p - b.prevPos) / dt : Vector3.zero;
-				if (!Movable(b)) { b.ClearForces(); continue; }
+				// A body held by a joint keeps its pending forces for when the joint is gone (Destroy is deferred).
+				if (!Movable(b)) { if (!b.pinned || b.isKinematic) b.ClearForces(); continue; }
 				float im = 1f / b.mass;
 				Vector3 v = b.velocity + (b.force * im + b.accel) * dt + b.impulse * im + b.velChange;
 				if (b.useGravity) v += gravity * dt;
@@ -419,16 +420,17 @@ namespace UnityEngine
 				moving.Add(b);
 			}
 
-			var all = new List<Shape>(); var solid = new List<Shape>();
+			var all = new List<Shape>(); var solid = new List<Shape>(); var dyn = new List<Shape>();
 			var byBody = new Dictionary<Rigidbody, List<Shape>>();
 			foreach (Collider c in Engine.Active<Collider>())
 			{
 				if (!c.enabled) continue;
 				Rigidbody b = c.attachedRigidbody;
-				var s = new Shape(c, b);
+				var s = new Shape(c, b) { index = all.Count };
 				all.Add(s);
 				if (c.isTrigger || (b != null && !b.detectCollisions)) continue;
 				solid.Add(s);
+				if (Dynamic(b)) dyn.Add(s);
 				if (b != null) { if (!byBody.TryGetValue(b, out var l)) byBody[b] = l = new List<Shape>(); l.Add(s); }
 			}
 
@@ -439,7 +441,7 @@ namespace UnityEngine
 			for (int s = 0; s < steps; s++)
 			{
 				foreach (Rigidbody b in moving) Move(b, b.velocity * (dt / steps), byBody);
-				for (int it = 0; it < 6 && Resolve(solid, contacts, byBody); it++) { }
+				for (int it = 0; it < 6 && Resolve(dyn, solid, contacts, byBody); it++) { }
 			}
 			foreach (Joint j in follow)
 			{
@@ -447,10 +449,10 @@ namespace UnityEngine
 				if (b == null || o == null) continue;
 				Vector3 target = o.position + o.rotation * j.offPos;
 				b.transform.rotation = o.rotation * j.offRot;
-				Move(b, target - b.transform.position, byBody);
+				b.transform.position = target;
+				if (byBody.TryGetValue(b, out var l)) foreach (Shape s in l) s.c.WorldBox(out s.min, out s.max);
 				b.SetVelocity(Vel(o));
 			}
-			foreach (Rigidbody b in bodies) { b.prevPos = b.transform.position; b.hasPrev = true; }
 
 			var alive = new HashSet<long>();
 			foreach (Shape s in all) alive.Add(s.id);
@@ -466,14 +468,13 @@ namespace UnityEngine
 		}
 
 		// One pass over the solid pairs; true when something was pushed noticeably (another pass helps stacks settle).
-		static bool Resolve(List<Shape> solid, Dictionary<long, Pair> contacts, Dictionary<Rigidbody, List<Shape>> byBody)
+		static bool Resolve(List<Shape> dyn, List<Shape> solid, Dictionary<long, Pair> contacts, Dictionary<Rigidbody, List<Shape>> byBody)
 		{
 			bool pushed = false;
-			for (int i = 0; i < solid.Count; i++)
-				for (int j = i + 1; j < solid.Count; j++)
+			foreach (Shape A in dyn)
+				foreach (Shape B in solid)
 				{
-					Shape A = solid[i], B = solid[j];
-					if (Same(A.body, B.body) || (!Dynamic(A.body) && !Dynamic(B.body))) continue;
+					if (Same(A.body, B.body) || (Dynamic(B.body) && B.index <= A.index)) continue;
 					int k = -1; float pen = float.PositiveInfinity;
 					for (int a = 0; a < 3; a++)
 					{
@@ -559,11 +560,12 @@ namespace UnityEngine
 		static void TriggerMessages(List<Shape> all, HashSet<long> alive)
 		{
 			var now = new Dictionary<long, Pair>();
-			for (int i = 0; i < all.Count; i++)
-				for (int j = i + 1; j < all.Count; j++)
+			var cand = all.FindAll(x => x.c.isTrigger || (object)x.body != null);
+			foreach (Shape A in cand)
+				foreach (Shape B in all)
 				{
-					Shape A = all[i], B = all[j];
-					if ((!A.c.isTrigger && !B.c.isTrigger) || Same(A.body, B.body) || ((object)A.body == null && (object)B.body == null)) continue;
+					bool bCand = B.c.isTrigger || (object)B.body != null;
+					if ((bCand && B.index <= A.index) || (!A.c.isTrigger && !B.c.isTrigger) || Same(A.body, B.body) || ((object)A.body == null && (object)B.body == null)) continue;
 					bool hit = true;
 					for (int a = 0; a < 3 && hit; a++) hit = Mathf.Min(A.max[a], B.max[a]) - Mathf.Max(A.min[a], B.min[a]) > 0;
 					if (hit) now[Key(A, B)] = new Pair { a = A, b = B };
