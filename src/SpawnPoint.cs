@@ -36,6 +36,8 @@ public class SpawnPoint : MonoBehaviour {
 			if(player == null){
 				// Instantiate it.
 				player = Instantiate(spawn) as GameObject;
+				// The copy is named "Player(Clone)"; the game finds its player by the name "Player".
+				player.name = "Player";
 			}
 			
 			// A fresh level start resets to the first checkpoint and stores the starting
