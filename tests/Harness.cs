@@ -99,6 +99,21 @@ public abstract class GameTest : IDisposable
 		Input.SetMouseButton(button, false); Engine.Step();
 	}
 
+	/// <summary>
+	/// The game's player (the prefab the example level assembles) spawned by a start SpawnPoint at a
+	/// checkpoint, with its input released after the spawn's second. Build the floor first.
+	/// </summary>
+	protected static GameObject SpawnPlayer(Vector3 at, bool showWeapon = true)
+	{
+		SpawnPoint spawnPoint = Obj("SpawnPoint").AddComponent<SpawnPoint>();
+		spawnPoint.startPoint = spawnPoint.playerSpawn = true;
+		spawnPoint.showPlayerWeapon = showWeapon;
+		spawnPoint.checkpoints = new[] { Obj("Checkpoint", at).transform };
+		spawnPoint.spawn = Level.PlayerPrefab();
+		Run(1.2f);
+		return Game.player;
+	}
+
 	/// <summary>A main camera at a position looking along a direction.</summary>
 	protected static Camera MainCamera(Vector3 position, Vector3 forward)
 	{
