@@ -29,7 +29,7 @@ public class Sound : Singleton<Sound> {
 				oldVolume = volume;
 				volume = 0;
 			} else {
-				volume = oldVolume;
+				AudioListener.volume = oldVolume;
 				oldVolume = 0;
 			}
 			isMuted = value;
