@@ -78,6 +78,7 @@ public class AudioPlayer : MonoBehaviour {
 
     // called by listener to play a specific sound clip by index
     public void PlaySound(int index) {
+        current = index;
         PlaySound(clips[index]);
     }
 

@@ -82,7 +82,7 @@ public class GameEditor : MonoBehaviour {
     }
 
     /// <summary>
-    /// Clears a cell and puts a wall facing it in every neighbour that is not already a wall.
+    /// Clears a cell and puts a wall facing it in every neighbour that is still unset.
     /// </summary>
     void AddVoid(Vector3 point) {
         // (0, 0, 0) - передний нижний левый угол -x,-y,-z
@@ -93,22 +93,22 @@ public class GameEditor : MonoBehaviour {
 
         SetCell(point, 0);
         // A neighbour that is already a wall keeps its first code.
-        if (GetCell(point + Vector3.left) <= 0) {
+        if (GetCell(point + Vector3.left) < 0) {
             SetCell(point + Vector3.left, 1);
         }
-        if (GetCell(point + Vector3.right) <= 0) {
+        if (GetCell(point + Vector3.right) < 0) {
             SetCell(point + Vector3.right, 2);
         }
-        if (GetCell(point + Vector3.down) <= 0) {
+        if (GetCell(point + Vector3.down) < 0) {
             SetCell(point + Vector3.down, 3);
         }
-        if (GetCell(point + Vector3.up) <= 0) {
+        if (GetCell(point + Vector3.up) < 0) {
             SetCell(point + Vector3.up, 4);
         }
-        if (GetCell(point + Vector3.back) <= 0) {
+        if (GetCell(point + Vector3.back) < 0) {
             SetCell(point + Vector3.back, 5);
         }
-        if (GetCell(point + Vector3.forward) <= 0) {
+        if (GetCell(point + Vector3.forward) < 0) {
             SetCell(point + Vector3.forward, 6);
         }
     }

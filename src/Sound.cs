@@ -29,7 +29,7 @@ public class Sound : Singleton<Sound> {
 				oldVolume = volume;
 				volume = 0;
 			} else {
-				volume = oldVolume;
+				AudioListener.volume = oldVolume;
 				oldVolume = 0;
 			}
 			isMuted = value;
@@ -85,12 +85,12 @@ public class Sound : Singleton<Sound> {
 					audio.PlayOneShot(clip, mute ? 0 : 1);
 				}
 			} else {
+				audio.clip = clip;
 				// These settings stay on the source after this call.
 				if (args.ContainsKey("volume")) audio.volume = (float)args["volume"];
 				if (args.ContainsKey("pitch")) audio.pitch = (float)args["pitch"];
 				if (args.ContainsKey("loop")) audio.loop = (bool)args["loop"];
 				if (args.ContainsKey("time")) audio.time = (float)args["time"];
-				audio.clip = clip;
 				audio.Play();
 			}
 		}

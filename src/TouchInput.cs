@@ -18,7 +18,7 @@ public class TouchInput : MonoBehaviour {
 
     void Update() {
         if (tapTimeWindow > 0) {
-            tapTimeWindow -= Time.time;
+            tapTimeWindow -= Time.deltaTime;
         }
         RaycastHit hit = new RaycastHit();
         for (int i = 0; i < Input.touchCount; i++) {
@@ -32,6 +32,7 @@ public class TouchInput : MonoBehaviour {
                 else {
                     tapCount = 1;
                 }
+                tapTimeWindow = tapTime;
                 Ray ray = Camera.main.ScreenPointToRay(touch.position);
                 if (Physics.Raycast(ray, out hit)) {
                     // RequireReceiver logs an error when the hit object has no OnMouseDown
