@@ -230,10 +230,11 @@ public class Options : MonoBehaviour {
 	
 	private IEnumerator RestoreOptionsWindow() {
 		windowAccept.SetActiveRecursively(false);
-		// Re-reads settings, which also captures the reverted screen as the new revert target.
+		yield return new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
+		// Re-reads settings once the revert is in place, which also captures the reverted screen
+		// as the new revert target.
 		GetSettings();
-		yield return new WaitForEndOfFrame();
-		yield return new WaitForEndOfFrame();
 		windowOptions.SetActiveRecursively(true);
 
 		onRestore.Send(this);
