@@ -23,11 +23,11 @@ public class HammerBase : MonoBehaviour, IGravityListener {
         Gizmos.DrawWireCube(box.center, box.size);
     }
 
-    void OnEnable() {
+    void Start() {
         Messenger.AddListener("OnGravityChanged", OnGravityChanged);
     }
 
-    void OnDisable() {
+    void OnDestroy() {
         Messenger.RemoveListener("OnGravityChanged", OnGravityChanged);
     }
 
@@ -107,6 +107,7 @@ public class HammerBase : MonoBehaviour, IGravityListener {
         next.y = Mathf.Clamp(next.y, box.min.y, box.max.y);
         next.z = Mathf.Clamp(next.z, box.min.z, box.max.z);
         frameVelocity = next - transform.position;
+        transform.position = next;
         // Reports only a real last step after more than one unit of fall, so a hammer already
         // resting at the edge stays silent.
         if (frameVelocity.magnitude > 0.001f && moveDistance > 1) {

@@ -204,6 +204,7 @@ public class HammerScript : MonoBehaviour, IGravityListener
         next.y = Mathf.Clamp(next.y, box.min.y, box.max.y);
         next.z = Mathf.Clamp(next.z, box.min.z, box.max.z);
         frameVelocity = next - transform.position;
+        transform.position = next;
 
         // Listeners hear only a real impact: the hammer is still moving and has travelled more
         // than one unit.
