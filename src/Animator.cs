@@ -28,7 +28,7 @@ public class Animator : MonoBehaviour {
     private bool objectUsesAnimation;
 
     void Start () {
-        StartAnimation();
+        if(clip == null) StartAnimation();
     }
 
     private void StartAnimation() {
@@ -165,9 +165,7 @@ public class Animator : MonoBehaviour {
 
     public static void Stop(GameObject target) {
         if(GetAnimation(target)) GetAnimation(target).Stop();
-        // GetAnimator adds an Animator if there is none, so this check is always true and Stop
-        // also ends the built clip.
-        if(GetAnimator(target) != null) GetAnimator(target).StopAnimation();
+        if(target.GetComponent<Animator>() != null) target.GetComponent<Animator>().StopAnimation();
     }
 
     private static void SetAnimationSpeed(Animation anim, float speed) {

@@ -104,9 +104,7 @@ public class Tweener : MonoBehaviour
         {
             newColor = colorTo;
             enabled = false;
-            // Remove takes the first Tweener on the object, which is not always this one when
-            // several are stacked.
-            Remove(gameObject);
+            Remove(this);
         }
 
         if (gameObject.guiTexture != null)
@@ -131,7 +129,7 @@ public class Tweener : MonoBehaviour
         {
             newVector = vectorTo;
             enabled = false;
-            Remove(gameObject);
+            Remove(this);
         }
 
         if (HasPhysics())
@@ -155,7 +153,7 @@ public class Tweener : MonoBehaviour
         {
             newValue = valueTo;
             enabled = false;
-            Remove(gameObject);
+            Remove(this);
         }
 
         gameObject.SendMessage(callback, newValue, SendMessageOptions.DontRequireReceiver);
@@ -230,10 +228,14 @@ public class Tweener : MonoBehaviour
 
     public static void Remove(GameObject target)
     {
-        Tweener tween = target.GetComponent<Tweener>();
+        Remove(target.GetComponent<Tweener>());
+    }
+
+    static void Remove(Tweener tween)
+    {
         if (tween.HasPhysics())
         {
-            target.rigidbody.isKinematic = false;
+            tween.rigidbody.isKinematic = false;
         }
 
         Destroy(tween);
