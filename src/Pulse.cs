@@ -31,11 +31,12 @@ public class Pulse : MonoBehaviour
 	
 	void DoStuff ()
 	{
-		// Flips this object's active state and its children's, so the beam blinks once per period.
-		gameObject.SetActiveRecursively(!gameObject.active);
+		// Flips the children's active state, so the beam blinks once per period; this object stays
+		// active, since an inactive object gets no Update to switch it back on.
+		foreach (Transform child in transform) child.gameObject.SetActiveRecursively(!child.gameObject.active);
 		// The player takes 10 damage when its collider lies on the forward ray at the moment of
 		// the toggle.
-		if (player.collider.bounds.IntersectRay (new Ray(transform.position, transform.forward)))
+		if (player.GetComponentInChildren<Collider>().bounds.IntersectRay (new Ray(transform.position, transform.forward)))
 		{
 			player.GetComponent<PlayerLogic>().OnHit (new HitInfo(10f));
 		}
