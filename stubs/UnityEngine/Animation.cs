@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	[Serializable]
@@ -28,24 +28,7 @@ namespace UnityEngine {
 		public Keyframe[] keys { get => (Keyframe[])m_Keys.Clone(); set { m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); } }
 		public int length => m_Keys.Length;
 		public Keyframe this[int index] => m_Keys[index];
-		public WrapMode preWrapMode { get => m_PreWrap; set => m_PreWrap = value; }
 		public WrapMode postWrapMode { get => m_PostWrap; set => m_PostWrap = value; }
-		public int AddKey(Keyframe key) {
-			if (Array.FindIndex(m_Keys, k => k.time == key.time) >= 0) return -1;
-			var l = new List<Keyframe>(m_Keys) { key };
-			l.Sort((a, b) => a.time.CompareTo(b.time));
-			m_Keys = l.ToArray();
-			return Array.FindIndex(m_Keys, k => k.time == key.time);
-		}
-		// A key added by time and value gets smooth tangents from its neighbours (flat at the ends).
-		public int AddKey(float time, float value) {
-			int i = AddKey(new Keyframe(time, value));
-			if (i > 0 && i < m_Keys.Length - 1) {
-				var p = m_Keys[i - 1]; var n = m_Keys[i + 1];
-				m_Keys[i].inTangent = m_Keys[i].outTangent = (n.value - p.value) / (n.time - p.time);
-			}
-			return i;
-		}
 		public float Evaluate(float time) {
 			int n = m_Keys.Length;
 			if (n == 0) return 0;
@@ -72,10 +55,6 @@ namespace UnityEngine {
 			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
 			float m = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, m), new Keyframe(timeEnd, valueEnd, m, 0));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 		}
 	}
 
@@ -134,16 +113,12 @@ namespace UnityEngine {
 
 	public sealed class Animation : Behaviour, IEnumerable {
 		AnimationClip m_Clip;
-		bool m_PlayAutomatically = true;
-		WrapMode m_WrapMode;
 		List<AnimationState> m_States = new List<AnimationState>();
 		[NonSerialized] List<AnimationState> m_Queue = new List<AnimationState>();
 		[NonSerialized] bool m_Started;
 		internal override void OnCloned() { m_States = m_States.ConvertAll(s => s.Fresh()); }
 
 		public AnimationClip clip { get => m_Clip; set => m_Clip = value; }
-		public bool playAutomatically { get => m_PlayAutomatically; set => m_PlayAutomatically = value; }
-		public WrapMode wrapMode { get => m_WrapMode; set => m_WrapMode = value; }
 		public bool isPlaying => m_States.Exists(s => s.enabled);
 		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
 		public AnimationState this[string name] => m_States.Find(s => s.name == name);
@@ -216,7 +191,6 @@ namespace UnityEngine {
 			return s;
 		}
 		public void Stop() { m_Started = true; foreach (var s in m_States) StopState(s); m_Queue.Clear(); }
-		public void Stop(string name) { var s = this[name]; if (s != null) { StopState(s); m_Queue.Remove(s); } }
 		public void Sample() { Apply(); }
 
 		internal static void UpdateAll(float deltaTime) {
@@ -226,10 +200,10 @@ namespace UnityEngine {
 			}
 		}
 
-		WrapMode Wrap(AnimationState s) => s.wrapMode != WrapMode.Default ? s.wrapMode : m_WrapMode != WrapMode.Default ? m_WrapMode : WrapMode.Once;
+		WrapMode Wrap(AnimationState s) => s.wrapMode != WrapMode.Default ? s.wrapMode : WrapMode.Once;
 
 		void Tick(float dt) {
-			if (!m_Started) { m_Started = true; if (m_PlayAutomatically && m_Clip != null) Play(); }
+			if (!m_Started) { m_Started = true; if (m_Clip != null) Play(); }
 			var fire = new List<AnimationEvent>();
 			var ended = new List<AnimationState>();
 			foreach (var s in m_States.ToArray()) {

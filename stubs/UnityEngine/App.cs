@@ -14,16 +14,14 @@ namespace UnityEngine
 		public static float fixedTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int frameCount { get; private set; }
 		public static float deltaTime { get { return inFixed ? fixedStep : scaledDelta; } }
 		public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value; } }
 		public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
-		internal static float levelLoadTime;
 
 		internal static void Reset()
 		{
-			time = fixedTime = unscaledDeltaTime = realtimeSinceStartup = scaledDelta = levelLoadTime = 0;
+			time = fixedTime = unscaledDeltaTime = realtimeSinceStartup = scaledDelta = 0;
 			frameCount = 0; fixedStep = 0.02f; scale = 1f; inFixed = false;
 		}
 		internal static void BeginFrame(float dt)
@@ -52,15 +50,11 @@ namespace UnityEngine
 		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -95,7 +89,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return now.Count > 0; } }
 		public static bool anyKeyDown { get { foreach (KeyCode k in now) if (!before.Contains(k)) return true; return false; } }
 
 		public static float GetAxis(string axisName)
@@ -110,17 +103,15 @@ namespace UnityEngine
 				default: return 0;
 			}
 		}
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		static float Pair(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1 : 0; }
 
 		public static int touchCount { get { return touchList.Count; } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static Touch[] touches { get { return touchList.ToArray(); } }
 	}
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5,
 		WiiPlayer = 6, WindowsEditor = 7, IPhonePlayer = 8, XBOX360 = 10, PS3 = 9, Android = 11, NaCl = 12, LinuxPlayer = 13, FlashPlayer = 15
 	}
 
@@ -130,13 +121,9 @@ namespace UnityEngine
 		static string pendingName;
 		public static int loadedLevel { get; private set; }
 		public static string loadedLevelName { get; private set; }
-		public static bool isLoadingLevel { get { return pendingLevel >= 0; } }
-		public static int levelCount { get { return Engine.levels.Count; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
-		public static string persistentDataPath { get { return AppContext.BaseDirectory; } }
 		/// <summary>Every address OpenURL was asked to open, in order (nothing is opened).</summary>
 		public static readonly List<string> openedURLs = new List<string>();
 
@@ -170,7 +157,6 @@ namespace UnityEngine
 			pendingLevel = -1;
 			Engine.DestroyScene();
 			loadedLevel = index; loadedLevelName = name;
-			Time.levelLoadTime = Time.time;
 			Engine.LevelLoaded(index, name);
 		}
 
@@ -184,7 +170,6 @@ namespace UnityEngine
 		public static void OpenURL(string url) { openedURLs.Add(url); }
 
 		/// <summary>Nothing is rendered, so the screenshot is a blank (black) PNG of the screen size.</summary>
-		public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 0); }
 		public static void CaptureScreenshot(string filename, int superSize)
 		{
 			int k = Mathf.Max(1, superSize), w = Screen.width * k, h = Screen.height * k;
@@ -275,11 +260,7 @@ namespace UnityEngine
 		public static float GetFloat(string key) { return Get(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static string GetString(string key) { return Get(key, ""); }
-		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { values = new Dictionary<string, object>(); Save(); }
 	}
 
@@ -287,7 +268,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class Screen
@@ -296,11 +276,11 @@ namespace UnityEngine
 		static bool pendingFull;
 		static readonly Resolution[] list =
 		{
-			new Resolution { width = 640, height = 480, refreshRate = 60 },
-			new Resolution { width = 800, height = 600, refreshRate = 60 },
-			new Resolution { width = 1024, height = 768, refreshRate = 60 },
-			new Resolution { width = 1280, height = 720, refreshRate = 60 },
-			new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+			new Resolution { width = 640, height = 480 },
+			new Resolution { width = 800, height = 600 },
+			new Resolution { width = 1024, height = 768 },
+			new Resolution { width = 1280, height = 720 },
+			new Resolution { width = 1920, height = 1080 },
 		};
 		public static int width { get; private set; }
 		public static int height { get; private set; }
@@ -336,11 +316,8 @@ namespace UnityEngine
 		internal static void Reset() { level = 3; }
 	}
 
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		static void Write(string prefix, object message)
 		{
 			string line = prefix + (message == null ? "Null" : message.ToString());
@@ -348,18 +325,11 @@ namespace UnityEngine
 			if (Engine.output != null) Engine.output(line);
 		}
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception exception) { Engine.LogException(exception); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void Break() { }
 	}
 }

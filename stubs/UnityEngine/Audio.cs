@@ -4,16 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public sealed class AudioClip : Object {
-		int m_Samples, m_Channels = 1, m_Frequency = 44100;
+		int m_Samples, m_Frequency = 44100;
 		AudioClip() { }
 		public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0;
-		public int samples => m_Samples;
-		public int channels => m_Channels;
-		public int frequency => m_Frequency;
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-			new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream) =>
-			Create(name, lengthSamples, channels, frequency, stream);
+			new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
 	}
 
 	public sealed class AudioListener : Behaviour {
@@ -25,9 +20,9 @@ namespace UnityEngine {
 	public sealed class AudioSource : Behaviour {
 		AudioClip m_Clip;
 		float m_Volume = 1, m_Pitch = 1;
-		bool m_Loop, m_Mute, m_PlayOnAwake = true;
+		bool m_Loop, m_PlayOnAwake = true;
 		[NonSerialized] bool m_Playing, m_Paused, m_TimeSet, m_Touched, m_Awake;
-		[NonSerialized] float m_Time, m_Delay;
+		[NonSerialized] float m_Time;
 		[NonSerialized] List<float> m_OneShots = new List<float>();
 
 		// Assigning another clip stops the clip that was playing (one-shots go on).
@@ -35,7 +30,6 @@ namespace UnityEngine {
 		public float volume { get => m_Volume; set => m_Volume = Math.Clamp(value, 0f, 1f); }
 		public float pitch { get => m_Pitch; set => m_Pitch = value; }
 		public bool loop { get => m_Loop; set => m_Loop = value; }
-		public bool mute { get => m_Mute; set => m_Mute = value; }
 		public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
 		public float time { get => m_Time; set { m_Time = Math.Clamp(value, 0f, m_Clip != null ? m_Clip.length : 0f); m_TimeSet = true; } }
 		public bool isPlaying => !m_Paused && (m_Playing || m_OneShots.Count > 0);
@@ -46,12 +40,10 @@ namespace UnityEngine {
 			if (m_Paused) { m_Paused = false; if (m_Playing) return; }
 			if (m_Clip == null) return;
 			if (m_Playing && !m_TimeSet) m_Time = 0;
-			m_Playing = true; m_TimeSet = false; m_Delay = 0;
+			m_Playing = true; m_TimeSet = false;
 		}
-		public void Play(ulong delay) { Play(); if (m_Playing) m_Delay = delay / 44100f; }
-		public void Stop() { m_Touched = true; m_Playing = m_Paused = false; m_Time = m_Delay = 0; m_OneShots.Clear(); }
+		public void Stop() { m_Touched = true; m_Playing = m_Paused = false; m_Time = 0; m_OneShots.Clear(); }
 		public void Pause() { m_Touched = true; if (isPlaying) m_Paused = true; }
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { m_Touched = true; if (clip != null && clip.length > 0) m_OneShots.Add(clip.length); }
 
 		internal static void UpdateAll(float unscaledDeltaTime) {
@@ -64,10 +56,8 @@ namespace UnityEngine {
 			if (m_Paused) return;
 			float p = Math.Abs(m_Pitch);
 			if (m_Playing) {
-				float d = dt;
-				if (m_Delay > 0) { float used = Math.Min(m_Delay, d); m_Delay -= used; d -= used; }
 				float len = m_Clip != null ? m_Clip.length : 0;
-				m_Time += d * p;
+				m_Time += dt * p;
 				if (m_Time >= len) {
 					if (m_Loop && len > 0) m_Time %= len;
 					else { m_Playing = false; m_Time = 0; }

@@ -4,55 +4,22 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-	[Serializable]
-	public class GUIStyleState
-	{
-		public Color textColor = Color.black;
-		public Texture2D background;
-		internal GUIStyleState Copy() { return new GUIStyleState { textColor = textColor, background = background }; }
-	}
-
 	[Serializable]
 	public class GUIStyle
 	{
 		public string name = "";
-		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState();
-		public Font font;
-		public int fontSize;
-		public TextAnchor alignment;
-		public bool wordWrap;
-		public float fixedWidth, fixedHeight;
 
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name; normal = other.normal.Copy(); hover = other.hover.Copy(); active = other.active.Copy();
-			font = other.font; fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap;
-			fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
-		}
-		public static GUIStyle none { get { return new GUIStyle { name = "none" }; } }
 		public override string ToString() { return "GUIStyle '" + name + "'"; }
 	}
 
-	public sealed class GUISkin : Object
-	{
-		public Font font { get; set; }
-		public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
-		public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
-		public GUIStyle button { get; set; } = new GUIStyle { name = "button" };
-		public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle" };
-		public GUIStyle window { get; set; } = new GUIStyle { name = "window" };
-		public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-		public GUIStyle textArea { get; set; } = new GUIStyle { name = "textarea" };
-	}
+	public sealed class GUISkin : Object { }
 
 	public class GUI
 	{
 		public delegate void WindowFunction(int id);
 
-		// One control drawn this frame: kind ("Label", "Box", "Button", "Toggle", "Texture", "Window"), its screen rect (y down), text, image, toggle value.
+		// One control drawn this frame: kind ("Label", "Box", "Button", "Toggle", "Window"), its screen rect (y down), text, image, toggle value.
 		public sealed class Drawn
 		{
 			public string kind, text;
@@ -75,11 +42,7 @@ namespace UnityEngine
 		}
 		static GUISkin DefaultSkin { get { return defaultSkin == null ? (defaultSkin = new GUISkin { name = "Default Skin" }) : defaultSkin; } }
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
-		public static bool changed { get; set; }
-		public static int depth { get; set; }
 
 		// Host side: the controls drawn in the current (or last finished) frame.
 		public static IList<Drawn> drawn { get { return list.AsReadOnly(); } }
@@ -102,7 +65,7 @@ namespace UnityEngine
 		internal static void BeginScript()
 		{
 			clips.Clear(); GUILayout.Reset(0);
-			current = null; color = backgroundColor = contentColor = Color.white; enabled = true; depth = 0;
+			current = null; color = Color.white; enabled = true;
 		}
 
 		static Vector2 Offset { get { return clips.Count > 0 ? clips[clips.Count - 1].offset : Vector2.zero; } }
@@ -157,39 +120,29 @@ namespace UnityEngine
 		}
 
 		public static void Label(Rect position, string text) { Add("Label", position, text, null); }
-		public static void Label(Rect position, string text, GUIStyle style) { Add("Label", position, text, null); }
-		public static void Label(Rect position, Texture image) { Add("Label", position, "", image); }
 		public static void Box(Rect position, string text) { Add("Box", position, text, null); }
-		public static void Box(Rect position, string text, GUIStyle style) { Add("Box", position, text, null); }
-		public static void DrawTexture(Rect position, Texture image) { Add("Texture", position, "", image); }
 
 		public static bool Button(Rect position, string text) { return Clicked(Add("Button", position, text, null).rect); }
 		public static bool Button(Rect position, Texture image) { return Clicked(Add("Button", position, "", image).rect); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(Add("Button", position, text, null).rect); }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return Clicked(Add("Button", position, "", image).rect); }
 
 		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, text, null); }
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style)
 		{
 			Drawn d = Add("Toggle", position, text, null);
-			if (Clicked(d.rect)) { value = !value; changed = true; }
+			if (Clicked(d.rect)) value = !value;
 			d.on = value;
 			return value;
 		}
 	}
 
-	public sealed class GUILayoutOption
-	{
-		internal readonly int type;   // 0 width, 1 height, 2 min width, 3 max width, 4 min height, 5 max height
-		internal readonly float value;
-		internal GUILayoutOption(int type, float value) { this.type = type; this.value = value; }
-	}
+	public sealed class GUILayoutOption { }
 
 	// Simple layout: controls stack from the top left of the current group (in a row inside a horizontal),
 	// 4 px apart; a text control is 8 px per character + 8 wide and 16 px per line + 4 high.
 	public class GUILayout
 	{
-		class Group { public bool horizontal; public float x0, y0, x, y, w, h; public GUILayoutOption[] options; }
+		class Group { public bool horizontal; public float x0, y0, x, y, w, h; }
 		static readonly List<Group> stack = new List<Group>();
 		const float Spacing = 4f;
 
@@ -206,19 +159,8 @@ namespace UnityEngine
 			}
 		}
 
-		static Rect Place(float w, float h, GUILayoutOption[] options)
+		static Rect Place(float w, float h)
 		{
-			if (options != null)
-				foreach (GUILayoutOption o in options)
-					switch (o.type)
-					{
-						case 0: w = o.value; break;
-						case 1: h = o.value; break;
-						case 2: w = Math.Max(w, o.value); break;
-						case 3: w = Math.Min(w, o.value); break;
-						case 4: h = Math.Max(h, o.value); break;
-						case 5: h = Math.Min(h, o.value); break;
-					}
 			Group g = Top;
 			var r = new Rect(g.horizontal ? g.x : g.x0, g.horizontal ? g.y0 : g.y, w, h);
 			if (g.horizontal) g.x += w + Spacing; else g.y += h + Spacing;
@@ -226,54 +168,32 @@ namespace UnityEngine
 			g.h = Math.Max(g.h, r.yMax - g.y0);
 			return r;
 		}
-		static Rect PlaceText(string text, float extraWidth, GUILayoutOption[] options)
+		static Rect PlaceText(string text)
 		{
 			string[] lines = (text ?? "").Split('\n');
 			int longest = 0;
 			foreach (string l in lines) longest = Math.Max(longest, l.Length);
-			return Place(8f * longest + 8f + extraWidth, 16f * lines.Length + 4f, options);
+			return Place(8f * longest + 8f, 16f * lines.Length + 4f);
 		}
 
-		static void Begin(bool horizontal, GUILayoutOption[] options)
+		static void Begin(bool horizontal)
 		{
 			Group p = Top;
 			float x = p.horizontal ? p.x : p.x0, y = p.horizontal ? p.y0 : p.y;
-			stack.Add(new Group { horizontal = horizontal, x0 = x, y0 = y, x = x, y = y, options = options });
+			stack.Add(new Group { horizontal = horizontal, x0 = x, y0 = y, x = x, y = y });
 		}
 		static void End()
 		{
 			if (stack.Count < 2) { Debug.LogError("GUILayout: End called without a matching Begin"); return; }
 			Group g = stack[stack.Count - 1];
 			stack.RemoveAt(stack.Count - 1);
-			Place(g.w, g.h, g.options);
+			Place(g.w, g.h);
 		}
 
-		public static void BeginHorizontal(params GUILayoutOption[] options) { Begin(true, options); }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { Begin(true); }
 		public static void EndHorizontal() { End(); }
-		public static void BeginVertical(params GUILayoutOption[] options) { Begin(false, options); }
-		public static void EndVertical() { End(); }
-		public static void BeginArea(Rect screenRect) { GUI.BeginGroup(screenRect); }
-		public static void EndArea() { GUI.EndGroup(); }
 
-		public static void Space(float pixels) { Group g = Top; if (g.horizontal) g.x += pixels; else g.y += pixels; }
-		public static void FlexibleSpace() { }
-
-		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(PlaceText(text, 0, options), text); }
-		public static void Label(Texture image, params GUILayoutOption[] options)
-		{
-			GUI.Label(Place(image == null ? 0 : image.width, image == null ? 0 : image.height, options), image);
-		}
-		public static void Box(string text, params GUILayoutOption[] options) { GUI.Box(PlaceText(text, 0, options), text); }
-		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(PlaceText(text, 0, options), text); }
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Toggle(PlaceText(text, 20f, options), value, text); }
-
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(0, width); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(1, height); }
-		public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(2, minWidth); }
-		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(3, maxWidth); }
-		public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(4, minHeight); }
-		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(5, maxHeight); }
-		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(-1, 0); }
-		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(-1, 0); }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(PlaceText(text), text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(PlaceText(text), text); }
 	}
 }

@@ -6,54 +6,14 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine;
 public struct Vector2 : IEquatable<Vector2>
 {
-    public const float kEpsilon = 1e-5f;
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
 
     public static Vector2 zero => new Vector2(0, 0);
     public static Vector2 one => new Vector2(1, 1);
-    public static Vector2 up => new Vector2(0, 1);
-    public static Vector2 down => new Vector2(0, -1);
-    public static Vector2 left => new Vector2(-1, 0);
-    public static Vector2 right => new Vector2(1, 0);
-
-    public float this[int i]
-    {
-        get => (uint)i < 2 ? Unsafe.Add(ref x, i) : throw new IndexOutOfRangeException("Invalid Vector2 index!");
-        set { if ((uint)i >= 2) throw new IndexOutOfRangeException("Invalid Vector2 index!"); Unsafe.Add(ref x, i) = value; }
-    }
-
-    public float sqrMagnitude => x * x + y * y;
-    public float magnitude => MathF.Sqrt(x * x + y * y);
-    public Vector2 normalized { get { var v = this; v.Normalize(); return v; } }
-    public void Normalize() { float m = magnitude; if (m > kEpsilon) { x /= m; y /= m; } else { x = 0; y = 0; } }
-    public void Set(float nx, float ny) { x = nx; y = ny; }
-    public void Scale(Vector2 s) { x *= s.x; y *= s.y; }
-
-    public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-    public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-    public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-    public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-    public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y));
-    public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y));
-    public static Vector2 Perpendicular(Vector2 d) => new Vector2(-d.y, d.x);
-    public static Vector2 Reflect(Vector2 d, Vector2 n) => d - 2f * Dot(n, d) * n;
-    public static Vector2 ClampMagnitude(Vector2 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-    public static float Angle(Vector2 from, Vector2 to) => Vector3.Angle(from, to);
-    public static float SignedAngle(Vector2 from, Vector2 to) => Angle(from, to) * Mathf.Sign(from.x * to.y - from.y * to.x);
-    public static Vector2 MoveTowards(Vector2 cur, Vector2 target, float maxDelta) => Vector3.MoveTowards(cur, target, maxDelta);
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-    public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-    public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
-    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-    public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
-    public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
@@ -70,7 +30,6 @@ public struct Vector3 : IEquatable<Vector3>
     public const float kEpsilonNormalSqrt = 1e-15f;
     public float x, y, z;
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-    public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
@@ -80,8 +39,6 @@ public struct Vector3 : IEquatable<Vector3>
     public static Vector3 right => new Vector3(1, 0, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
     public static Vector3 back => new Vector3(0, 0, -1);
-    public static Vector3 positiveInfinity => new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-    public static Vector3 negativeInfinity => new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 
     public float this[int i]
     {
@@ -92,13 +49,8 @@ public struct Vector3 : IEquatable<Vector3>
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
     public Vector3 normalized => Normalize(this);
-    public void Normalize() { this = Normalize(this); }
-    public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
-    public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 
     public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > kEpsilon ? v / m : zero; }
-    public static float Magnitude(Vector3 v) => v.magnitude;
-    public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
@@ -107,15 +59,12 @@ public struct Vector3 : IEquatable<Vector3>
     public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
     public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-    public static Vector3 Reflect(Vector3 d, Vector3 n) => d - 2f * Dot(n, d) * n;
-    public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 
     public static Vector3 Project(Vector3 v, Vector3 onNormal)
     {
         float sq = Dot(onNormal, onNormal);
         return sq < Mathf.Epsilon ? zero : onNormal * (Dot(v, onNormal) / sq);
     }
-    public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
 
     public static float Angle(Vector3 from, Vector3 to)
     {
@@ -123,74 +72,12 @@ public struct Vector3 : IEquatable<Vector3>
         if (d < kEpsilonNormalSqrt) return 0f;
         return MathF.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
     }
-    public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-    {
-        float a = Angle(from, to);
-        return Dot(axis, Cross(from, to)) < 0f ? -a : a;
-    }
 
-    public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent)
-    {
-        normal = normal.normalized;
-        if (normal == zero) normal = right;
-        tangent = ProjectOnPlane(tangent, normal).normalized;
-        if (tangent == zero) tangent = AnyPerpendicular(normal);
-    }
     internal static Vector3 AnyPerpendicular(Vector3 n)
     {
         Vector3 c = Cross(n, right);
         if (c.sqrMagnitude < 1e-6f) c = Cross(n, up);
         return c.normalized;
-    }
-
-    public static Vector3 MoveTowards(Vector3 cur, Vector3 target, float maxDelta)
-    {
-        Vector3 d = target - cur; float sq = d.sqrMagnitude;
-        if (sq == 0f || (maxDelta >= 0f && sq <= maxDelta * maxDelta)) return target;
-        return cur + d / MathF.Sqrt(sq) * maxDelta;
-    }
-
-    public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-    public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-    {
-        float ma = a.magnitude, mb = b.magnitude;
-        if (ma < kEpsilon || mb < kEpsilon) return LerpUnclamped(a, b, t);
-        Vector3 ua = a / ma, ub = b / mb;
-        float dot = Mathf.Clamp(Dot(ua, ub), -1f, 1f);
-        float theta = MathF.Acos(dot);
-        if (theta < 1e-5f) return LerpUnclamped(a, b, t);
-        Vector3 perp = ub - ua * dot;
-        perp = perp.sqrMagnitude < 1e-10f ? AnyPerpendicular(ua) : perp.normalized;
-        float ang = theta * t;
-        return (ua * MathF.Cos(ang) + perp * MathF.Sin(ang)) * (ma + (mb - ma) * t);
-    }
-    public static Vector3 RotateTowards(Vector3 cur, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-    {
-        float mc = cur.magnitude, mt = target.magnitude;
-        if (mc < kEpsilon || mt < kEpsilon) return MoveTowards(cur, target, maxMagnitudeDelta);
-        float ang = Angle(cur, target) * Mathf.Deg2Rad;
-        float t = ang > 1e-6f ? MathF.Min(1f, maxRadiansDelta / ang) : 1f;
-        Vector3 dir = SlerpUnclamped(cur / mc, target / mt, t).normalized;
-        return dir * Mathf.MoveTowards(mc, mt, maxMagnitudeDelta);
-    }
-
-    public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
-        => SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-    public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-    public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-    {
-        smoothTime = MathF.Max(0.0001f, smoothTime);
-        float omega = 2f / smoothTime, k = omega * deltaTime;
-        float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-        Vector3 goal = target;
-        Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
-        target = current - change;
-        Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-        currentVelocity = (currentVelocity - omega * temp) * decay;
-        Vector3 result = target + (change + temp) * decay;
-        if (Dot(goal - current, result - goal) > 0f) { result = goal; currentVelocity = zero; }
-        return result;
     }
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -214,44 +101,14 @@ public struct Vector4 : IEquatable<Vector4>
     public const float kEpsilon = 1e-5f;
     public float x, y, z, w;
     public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-    public Vector4(float x, float y, float z) : this(x, y, z, 0f) { }
-    public Vector4(float x, float y) : this(x, y, 0f, 0f) { }
-
-    public static Vector4 zero => new Vector4(0, 0, 0, 0);
-    public static Vector4 one => new Vector4(1, 1, 1, 1);
-
-    public float this[int i]
-    {
-        get => (uint)i < 4 ? Unsafe.Add(ref x, i) : throw new IndexOutOfRangeException("Invalid Vector4 index!");
-        set { if ((uint)i >= 4) throw new IndexOutOfRangeException("Invalid Vector4 index!"); Unsafe.Add(ref x, i) = value; }
-    }
 
     public float sqrMagnitude => Dot(this, this);
-    public float magnitude => MathF.Sqrt(Dot(this, this));
-    public Vector4 normalized { get { float m = magnitude; return m > kEpsilon ? this / m : zero; } }
-    public void Normalize() { this = normalized; }
-    public void Set(float nx, float ny, float nz, float nw) { x = nx; y = ny; z = nz; w = nw; }
 
     public static float Dot(Vector4 a, Vector4 b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-    public static float Distance(Vector4 a, Vector4 b) => (a - b).magnitude;
-    public static Vector4 Scale(Vector4 a, Vector4 b) => new Vector4(a.x * b.x, a.y * b.y, a.z * b.z, a.w * b.w);
-    public static Vector4 Lerp(Vector4 a, Vector4 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-    public static Vector4 LerpUnclamped(Vector4 a, Vector4 b, float t) => a + (b - a) * t;
-    public static Vector4 Min(Vector4 a, Vector4 b) => new Vector4(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z), MathF.Min(a.w, b.w));
-    public static Vector4 Max(Vector4 a, Vector4 b) => new Vector4(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z), MathF.Max(a.w, b.w));
 
-    public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
     public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-    public static Vector4 operator -(Vector4 a) => new Vector4(-a.x, -a.y, -a.z, -a.w);
-    public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-    public static Vector4 operator *(float d, Vector4 a) => a * d;
-    public static Vector4 operator /(Vector4 a, float d) => new Vector4(a.x / d, a.y / d, a.z / d, a.w / d);
     public static bool operator ==(Vector4 a, Vector4 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
     public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
-    public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
-    public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
-    public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0f, 0f);
-    public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
 
     public bool Equals(Vector4 o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
     public override bool Equals(object o) => o is Vector4 v && Equals(v);
@@ -267,13 +124,6 @@ public struct Quaternion : IEquatable<Quaternion>
     public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
     public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-
-    public float this[int i]
-    {
-        get => (uint)i < 4 ? Unsafe.Add(ref x, i) : throw new IndexOutOfRangeException("Invalid Quaternion index!");
-        set { if ((uint)i >= 4) throw new IndexOutOfRangeException("Invalid Quaternion index!"); Unsafe.Add(ref x, i) = value; }
-    }
-    public void Set(float nx, float ny, float nz, float nw) { x = nx; y = ny; z = nz; w = nw; }
 
     public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
         a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -291,8 +141,6 @@ public struct Quaternion : IEquatable<Quaternion>
 
     public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
     static bool SameRotation(float dot) => MathF.Abs(dot) > 1f - kEpsilon;
-    public static bool operator ==(Quaternion a, Quaternion b) => SameRotation(Dot(a, b));
-    public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
     public static float Angle(Quaternion a, Quaternion b)
     {
@@ -313,7 +161,6 @@ public struct Quaternion : IEquatable<Quaternion>
         return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
     }
     public Quaternion normalized => Normalize(this);
-    public void Normalize() { this = Normalize(this); }
 
     public static Quaternion AngleAxis(float angle, Vector3 axis)
     {
@@ -321,15 +168,6 @@ public struct Quaternion : IEquatable<Quaternion>
         axis = axis / axis.magnitude;
         float h = angle * Mathf.Deg2Rad * 0.5f, s = MathF.Sin(h);
         return new Quaternion(axis.x * s, axis.y * s, axis.z * s, MathF.Cos(h));
-    }
-
-    public void ToAngleAxis(out float angle, out Vector3 axis)
-    {
-        Quaternion q = Normalize(this);
-        float cw = Mathf.Clamp(q.w, -1f, 1f);
-        angle = 2f * MathF.Acos(cw) * Mathf.Rad2Deg;
-        float s = MathF.Sqrt(1f - cw * cw);
-        axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
     }
 
     // Unity order: rotate about Z, then X, then Y (q = qY * qX * qZ).
@@ -393,7 +231,6 @@ public struct Quaternion : IEquatable<Quaternion>
         Vector3 c = Vector3.Cross(a, b);
         return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
     }
-    public void SetFromToRotation(Vector3 from, Vector3 to) { this = FromToRotation(from, to); }
 
     public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
     public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -405,8 +242,6 @@ public struct Quaternion : IEquatable<Quaternion>
         r = r.normalized;
         return FromBasis(r, Vector3.Cross(f, r), f);
     }
-    public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-    public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 
     public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
     public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -450,7 +285,6 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
     }
 
     public static Matrix4x4 zero => new Matrix4x4();
-    public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
 
     // Column-major linear index (row + col * 4), which is also the field order.
     public float this[int index]
@@ -461,9 +295,6 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
     public float this[int row, int col] { get => this[row + col * 4]; set => this[row + col * 4] = value; }
 
     public Vector4 GetColumn(int c) => new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]);
-    public Vector4 GetRow(int r) => new Vector4(this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
-    public void SetColumn(int c, Vector4 v) { this[0, c] = v.x; this[1, c] = v.y; this[2, c] = v.z; this[3, c] = v.w; }
-    public void SetRow(int r, Vector4 v) { this[r, 0] = v.x; this[r, 1] = v.y; this[r, 2] = v.z; this[r, 3] = v.w; }
 
     public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
     {
@@ -473,18 +304,7 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
                 m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
         return m;
     }
-    public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
-        m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-        m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-        m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-        m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
 
-    public Vector3 MultiplyPoint(Vector3 p)
-    {
-        Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
-        float iw = 1f / r.w;
-        return new Vector3(r.x * iw, r.y * iw, r.z * iw);
-    }
     public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
         m00 * p.x + m01 * p.y + m02 * p.z + m03,
         m10 * p.x + m11 * p.y + m12 * p.z + m13,
@@ -499,20 +319,6 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
         Vector3 r = q * Vector3.right * s.x, u = q * Vector3.up * s.y, f = q * Vector3.forward * s.z;
         return new Matrix4x4(new Vector4(r.x, r.y, r.z, 0f), new Vector4(u.x, u.y, u.z, 0f), new Vector4(f.x, f.y, f.z, 0f), new Vector4(pos.x, pos.y, pos.z, 1f));
     }
-    public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-    public static Matrix4x4 Translate(Vector3 v) { var m = identity; m.m03 = v.x; m.m13 = v.y; m.m23 = v.z; return m; }
-    public static Matrix4x4 Rotate(Quaternion q) => TRS(Vector3.zero, q, Vector3.one);
-    public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
-
-    public Vector3 lossyScale => new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude, ((Vector3)GetColumn(2)).magnitude);
-    public Quaternion rotation => Quaternion.FromBasis(((Vector3)GetColumn(0)).normalized, ((Vector3)GetColumn(1)).normalized, ((Vector3)GetColumn(2)).normalized);
-    public bool isIdentity => this == identity;
-
-    public Matrix4x4 transpose
-    {
-        get { var t = new Matrix4x4(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) t[r, c] = this[c, r]; return t; }
-    }
-    public static Matrix4x4 Transpose(Matrix4x4 m) => m.transpose;
 
     // Gauss-Jordan elimination with partial pivoting (in double); singular -> zero matrix.
     static double Invert(Matrix4x4 m, out Matrix4x4 inv)
@@ -540,12 +346,8 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
         return det;
     }
     public Matrix4x4 inverse { get { Invert(this, out var i); return i; } }
-    public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
     public float determinant => (float)Invert(this, out _);
 
-    public static bool operator ==(Matrix4x4 a, Matrix4x4 b) =>
-        a.GetColumn(0) == b.GetColumn(0) && a.GetColumn(1) == b.GetColumn(1) && a.GetColumn(2) == b.GetColumn(2) && a.GetColumn(3) == b.GetColumn(3);
-    public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !(a == b);
     public bool Equals(Matrix4x4 o) { for (int i = 0; i < 16; i++) if (!this[i].Equals(o[i])) return false; return true; }
     public override bool Equals(object o) => o is Matrix4x4 m && Equals(m);
     public override int GetHashCode() => HashCode.Combine(GetColumn(0), GetColumn(1), GetColumn(2), GetColumn(3));
@@ -562,21 +364,15 @@ public static class Mathf
 {
     public const float PI = MathF.PI;
     public const float Infinity = float.PositiveInfinity;
-    public const float NegativeInfinity = float.NegativeInfinity;
     public const float Epsilon = float.Epsilon;
     public const float Deg2Rad = MathF.PI / 180f;
     public const float Rad2Deg = 180f / MathF.PI;
 
     public static float Abs(float f) => MathF.Abs(f);
-    public static int Abs(int v) => Math.Abs(v);
     public static float Min(float a, float b) => a < b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
-    public static float Min(params float[] v) { if (v.Length == 0) return 0; float m = v[0]; foreach (var f in v) if (f < m) m = f; return m; }
-    public static float Max(params float[] v) { if (v.Length == 0) return 0; float m = v[0]; foreach (var f in v) if (f > m) m = f; return m; }
-    public static int Min(params int[] v) { if (v.Length == 0) return 0; int m = v[0]; foreach (var f in v) if (f < m) m = f; return m; }
-    public static int Max(params int[] v) { if (v.Length == 0) return 0; int m = v[0]; foreach (var f in v) if (f > m) m = f; return m; }
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
@@ -584,53 +380,22 @@ public static class Mathf
     public static float Sin(float f) => MathF.Sin(f);
     public static float Cos(float f) => MathF.Cos(f);
     public static float Tan(float f) => MathF.Tan(f);
-    public static float Asin(float f) => MathF.Asin(f);
-    public static float Acos(float f) => MathF.Acos(f);
-    public static float Atan(float f) => MathF.Atan(f);
-    public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     public static float Sqrt(float f) => MathF.Sqrt(f);
     public static float Pow(float f, float p) => MathF.Pow(f, p);
-    public static float Exp(float p) => MathF.Exp(p);
-    public static float Log(float f) => MathF.Log(f);
-    public static float Log(float f, float p) => MathF.Log(f, p);
-    public static float Log10(float f) => MathF.Log10(f);
-    public static float Floor(float f) => MathF.Floor(f);
-    public static float Ceil(float f) => MathF.Ceiling(f);
     public static float Round(float f) => MathF.Round(f);
     public static int FloorToInt(float f) => (int)MathF.Floor(f);
     public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
     public static int RoundToInt(float f) => (int)MathF.Round(f);
     public static float Sign(float f) => f >= 0f ? 1f : -1f;
-    public static bool Approximately(float a, float b) => MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), Epsilon * 8f);
 
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-    public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
     public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-    public static float MoveTowards(float cur, float target, float maxDelta) =>
-        MathF.Abs(target - cur) <= maxDelta ? target : cur + Sign(target - cur) * maxDelta;
-    public static float MoveTowardsAngle(float cur, float target, float maxDelta)
-    {
-        float d = DeltaAngle(cur, target);
-        if (-maxDelta < d && d < maxDelta) return target;
-        return MoveTowards(cur, cur + d, maxDelta);
-    }
-    public static float DeltaAngle(float cur, float target) { float d = Repeat(target - cur, 360f); return d > 180f ? d - 360f : d; }
-    public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
-    public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - MathF.Abs(t - length); }
-    public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = t * t * (3f - 2f * t); return to * t + from * (1f - t); }
 
     internal static string Fmt(string f, string pre, params float[] v) =>
         pre + "(" + string.Join(", ", Array.ConvertAll(v, e => e.ToString(f, CultureInfo.InvariantCulture))) + ")";
 
-    public static bool IsPowerOfTwo(int v) => v > 0 && (v & (v - 1)) == 0;
-    public static int NextPowerOfTwo(int v) { if (v <= 1) return 1; int p = 1; while (p < v) p <<= 1; return p; }
-    public static int ClosestPowerOfTwo(int v) { int n = NextPowerOfTwo(v), l = n >> 1; return (l > 0 && v - l < n - v) ? l : n; }
-
     public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         => SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-    public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
     // Critically damped spring (Game Programming Gems 4, ch. 1.10), exp approximated by a cubic.
     public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
     {
@@ -646,18 +411,12 @@ public static class Mathf
         if ((goal - current > 0f) == (result > goal)) { result = goal; currentVelocity = 0f; }
         return result;
     }
-
-    public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        => SmoothDamp(current, current + DeltaAngle(current, target), ref currentVelocity, smoothTime, maxSpeed, deltaTime);
-    public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
-        => SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
 }
 
 public struct Color : IEquatable<Color>
 {
     public float r, g, b, a;
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-    public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
     public static Color red => new Color(1, 0, 0, 1);
     public static Color green => new Color(0, 1, 0, 1);
@@ -667,29 +426,14 @@ public struct Color : IEquatable<Color>
     public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
     public static Color cyan => new Color(0, 1, 1, 1);
     public static Color magenta => new Color(1, 0, 1, 1);
-    public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
     public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
-    public static Color clear => new Color(0, 0, 0, 0);
-
-    public float this[int i]
-    {
-        get => (uint)i < 4 ? Unsafe.Add(ref r, i) : throw new IndexOutOfRangeException("Invalid Color index!");
-        set { if ((uint)i >= 4) throw new IndexOutOfRangeException("Invalid Color index!"); Unsafe.Add(ref r, i) = value; }
-    }
-
-    public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-    public float maxColorComponent => MathF.Max(MathF.Max(r, g), b);
 
     public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
     public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-    public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
     public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-    public static Color operator *(float d, Color x) => x * d;
-    public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
     public static bool operator ==(Color x, Color y) => (Vector4)x == (Vector4)y;
     public static bool operator !=(Color x, Color y) => !(x == y);
     public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-    public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
     public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
     public static Color LerpUnclamped(Color x, Color y, float t) =>
@@ -706,12 +450,8 @@ public struct Rect : IEquatable<Rect>
 {
     float m_X, m_Y, m_Width, m_Height;
     public Rect(float x, float y, float width, float height) { m_X = x; m_Y = y; m_Width = width; m_Height = height; }
-    public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-    public Rect(Rect source) : this(source.m_X, source.m_Y, source.m_Width, source.m_Height) { }
 
-    public static Rect zero => new Rect(0, 0, 0, 0);
     public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-    public void Set(float x, float y, float width, float height) { m_X = x; m_Y = y; m_Width = width; m_Height = height; }
 
     public float x { get => m_X; set => m_X = value; }
     public float y { get => m_Y; set => m_Y = value; }
@@ -722,17 +462,10 @@ public struct Rect : IEquatable<Rect>
     public float xMax { get => m_X + m_Width; set => m_Width = value - m_X; }
     public float yMax { get => m_Y + m_Height; set => m_Height = value - m_Y; }
     public Vector2 position { get => new Vector2(m_X, m_Y); set { m_X = value.x; m_Y = value.y; } }
-    public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
     public Vector2 center { get => new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; } }
-    public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-    public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
 
     public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-    public bool Contains(Vector3 p) => Contains((Vector2)p);
-    public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 
-    public static bool operator ==(Rect a, Rect b) => a.m_X == b.m_X && a.m_Y == b.m_Y && a.m_Width == b.m_Width && a.m_Height == b.m_Height;
-    public static bool operator !=(Rect a, Rect b) => !(a == b);
     public bool Equals(Rect o) => m_X.Equals(o.m_X) && m_Y.Equals(o.m_Y) && m_Width.Equals(o.m_Width) && m_Height.Equals(o.m_Height);
     public override bool Equals(object o) => o is Rect r && Equals(r);
     public override int GetHashCode() => HashCode.Combine(m_X, m_Y, m_Width, m_Height);
@@ -745,16 +478,11 @@ public struct Bounds : IEquatable<Bounds>
     public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
     public Vector3 center { get => m_Center; set => m_Center = value; }
-    public Vector3 extents { get => m_Extents; set => m_Extents = value; }
     public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
     public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
     public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
 
     public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
-    public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-    public void Encapsulate(Bounds b) { Encapsulate(b.m_Center - b.m_Extents); Encapsulate(b.m_Center + b.m_Extents); }
-    public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
-    public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
 
     public bool Contains(Vector3 p)
     {
@@ -766,8 +494,6 @@ public struct Bounds : IEquatable<Bounds>
         Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
         return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
     }
-    public Vector3 ClosestPoint(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max);
-    public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
 
     public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
     // Slab test; distance is the entry distance, clamped to 0 when the origin is inside.
@@ -789,8 +515,6 @@ public struct Bounds : IEquatable<Bounds>
         return true;
     }
 
-    public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
-    public static bool operator !=(Bounds a, Bounds b) => !(a == b);
     public bool Equals(Bounds o) => m_Center.Equals(o.m_Center) && m_Extents.Equals(o.m_Extents);
     public override bool Equals(object o) => o is Bounds b && Equals(b);
     public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
@@ -803,59 +527,17 @@ public struct Ray
     public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
     public Vector3 origin { get => m_Origin; set => m_Origin = value; }
     public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
-    public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
     public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
 }
 
 public static class Random
 {
-    static int s_Seed;
     static System.Random s_Rng = new System.Random(0);
-
-    public static int seed { get => s_Seed; set { s_Seed = value; s_Rng = new System.Random(value); } }
-    public static void InitState(int seed) { Random.seed = seed; }
 
     // Inclusive [0, 1]: Next() yields 0..int.MaxValue-1.
     public static float value => (float)(s_Rng.Next() / (double)(int.MaxValue - 1));
     public static float Range(float min, float max) => min + (max - min) * value;
     public static int Range(int min, int max) => max <= min ? min : s_Rng.Next(min, max);
-
-    public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }
-    public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }
-    public static Vector3 onUnitSphere { get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1e-6f); return v.normalized; } }
-    // Uniformly distributed rotation (Shoemake's subgroup algorithm).
-    public static Quaternion rotation
-    {
-        get
-        {
-            double u1 = s_Rng.NextDouble(), u2 = s_Rng.NextDouble() * 2 * Math.PI, u3 = s_Rng.NextDouble() * 2 * Math.PI;
-            double a = Math.Sqrt(1 - u1), b = Math.Sqrt(u1);
-            return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
-        }
-    }
-    public static Quaternion rotationUniform => rotation;
 }
 
-public struct LayerMask
-{
-    int m_Mask;
-    public int value { get => m_Mask; set => m_Mask = value; }
-    public static implicit operator int(LayerMask m) => m.m_Mask;
-    public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };
-
-    static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
-    public static int NameToLayer(string name)
-    {
-        if (string.IsNullOrEmpty(name)) return -1;
-        for (int i = 0; i < s_Names.Length; i++) if (s_Names[i] == name) return i;
-        return -1;
-    }
-    public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] ?? "" : "";
-    public static int GetMask(params string[] names)
-    {
-        if (names == null) throw new ArgumentNullException(nameof(names));
-        int mask = 0;
-        foreach (var n in names) { int l = NameToLayer(n); if (l != -1) mask |= 1 << l; }
-        return mask;
-    }
-}
+public struct LayerMask { }

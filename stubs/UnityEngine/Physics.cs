@@ -1,6 +1,5 @@
 // Engine stand-in (UnityEngine): physics — colliders as boxes, rigidbodies, raycasts and sweeps, contacts, triggers, joints and mouse events.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +8,7 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
+		public float dynamicFriction = 0.6f;
 		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
 	}
@@ -17,10 +16,9 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		internal Vector3 m_Point, m_Normal;
-		internal Collider m_This, m_Other;
+		internal Collider m_Other;
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_This; } }
 		public Collider otherCollider { get { return m_Other; } }
 	}
 
@@ -28,14 +26,11 @@ namespace UnityEngine
 	{
 		internal Collider m_Collider;
 		internal ContactPoint[] m_Contacts = new ContactPoint[0];
-		internal Vector3 m_RelativeVelocity;
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		public Transform transform { get { Rigidbody b = rigidbody; return b != null ? b.transform : m_Collider != null ? m_Collider.transform : null; } }
 		public GameObject gameObject { get { Transform t = transform; return t != null ? t.gameObject : null; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
-		public IEnumerator GetEnumerator() { return m_Contacts.GetEnumerator(); }
 	}
 
 	public struct RaycastHit
@@ -57,25 +52,9 @@ namespace UnityEngine
 	{
 		bool m_Enabled = true;
 		PhysicMaterial m_Shared;
-		[NonSerialized] bool m_Instanced;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get; set; }
-		public PhysicMaterial sharedMaterial { get { return m_Shared; } set { m_Shared = value; m_Instanced = false; } }
-		public PhysicMaterial material
-		{
-			get
-			{
-				if (!m_Instanced)
-				{
-					PhysicMaterial s = m_Shared, m = new PhysicMaterial((s != null ? s.name : "Default") + " (Instance)");
-					if (s != null) { m.dynamicFriction = s.dynamicFriction; m.staticFriction = s.staticFriction; m.bounciness = s.bounciness; }
-					m_Shared = m; m_Instanced = true;
-				}
-				return m_Shared;
-			}
-			set { m_Shared = value; m_Instanced = true; }
-		}
-		internal override void OnCloned() { m_Instanced = false; }
+		public PhysicMaterial sharedMaterial { get { return m_Shared; } set { m_Shared = value; } }
 
 		public Rigidbody attachedRigidbody
 		{
@@ -86,14 +65,6 @@ namespace UnityEngine
 			}
 		}
 		public Bounds bounds { get { WorldBox(out Vector3 min, out Vector3 max); Bounds b = new Bounds(); b.SetMinMax(min, max); return b; } }
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = new RaycastHit();
-			if (!RayHit(ray.origin, ray.direction.normalized, out float t, out Vector3 n) || t > distance) return false;
-			hitInfo = new RaycastHit(this, ray.origin + ray.direction.normalized * t, n, t);
-			return true;
-		}
 
 		// The shape as a box in the collider's local space (before the transform).
 		internal virtual void LocalBox(out Vector3 center, out Vector3 half) { center = Vector3.zero; half = Vector3.one * 0.5f; }
@@ -142,38 +113,25 @@ namespace UnityEngine
 		internal override void LocalBox(out Vector3 c, out Vector3 h) { c = m_Center; h = Physics.Abs(m_Size) * 0.5f; }
 	}
 
-	public class SphereCollider : Collider
-	{
-		Vector3 m_Center; float m_Radius = 0.5f;
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-		internal override void LocalBox(out Vector3 c, out Vector3 h) { c = m_Center; h = Vector3.one * Mathf.Abs(m_Radius); }
-	}
-
 	public class CapsuleCollider : Collider
 	{
-		Vector3 m_Center; float m_Radius = 0.5f, m_Height = 2f; int m_Direction = 1;
+		Vector3 m_Center; float m_Radius = 0.5f, m_Height = 2f;
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
-		public int direction { get { return m_Direction; } set { m_Direction = value; } }
 		internal override void LocalBox(out Vector3 c, out Vector3 h)
 		{
 			c = m_Center; float r = Mathf.Abs(m_Radius);
-			h = new Vector3(r, r, r);
-			h[Mathf.Clamp(m_Direction, 0, 2)] = Mathf.Max(Mathf.Abs(m_Height) * 0.5f, r);
+			h = new Vector3(r, Mathf.Max(Mathf.Abs(m_Height) * 0.5f, r), r);
 		}
 	}
 
 	public class MeshCollider : Collider
 	{
-		Mesh m_Mesh;
-		public bool convex { get; set; }
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 		internal override void LocalBox(out Vector3 c, out Vector3 h)
 		{
-			Mesh mesh = m_Mesh;
-			if (mesh == null) { MeshFilter f = GetComponent<MeshFilter>(); if (f != null) mesh = f.sharedMesh; }
+			MeshFilter f = GetComponent<MeshFilter>();
+			Mesh mesh = f != null ? f.sharedMesh : null;
 			if (mesh == null) { c = Vector3.zero; h = Vector3.one * 0.5f; return; }
 			Bounds b = mesh.bounds; c = b.center; h = Physics.Abs(b.size) * 0.5f;
 		}
@@ -182,13 +140,11 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		float m_Mass = 1f;
-		Vector3 m_Velocity, m_AngularVelocity;
+		Vector3 m_Velocity;
 		[NonSerialized] internal Vector3 force, accel, impulse, velChange, kinVel, movePos;
-		[NonSerialized] internal Quaternion moveRot;
-		[NonSerialized] internal bool sleeping, hasMove, hasRot, pinned;
+		[NonSerialized] internal bool sleeping, hasMove, pinned;
 		public float mass { get { return m_Mass; } set { m_Mass = Mathf.Max(value, 1e-7f); } }
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
 		public bool freezeRotation { get; set; }
@@ -196,12 +152,10 @@ namespace UnityEngine
 		public float sleepVelocity { get; set; } = 0.14f;
 		public float sleepAngularVelocity { get; set; } = 0.14f;
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; sleeping = false; } }
-		public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; sleeping = false; } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode mode)
 		{
 			if (isKinematic) return;
@@ -214,11 +168,8 @@ namespace UnityEngine
 			}
 			sleeping = false;
 		}
-		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f), ForceMode.Force); }
-		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
 		public void MovePosition(Vector3 position) { movePos = position; hasMove = true; }
-		public void MoveRotation(Quaternion rot) { moveRot = rot; hasRot = true; }
-		public void Sleep() { sleeping = true; m_Velocity = m_AngularVelocity = Vector3.zero; ClearForces(); }
+		public void Sleep() { sleeping = true; m_Velocity = Vector3.zero; ClearForces(); }
 		public void WakeUp() { sleeping = false; }
 		public bool IsSleeping() { return sleeping; }
 		internal void ClearForces() { force = accel = impulse = velChange = Vector3.zero; }
@@ -235,7 +186,6 @@ namespace UnityEngine
 			}
 			return found;
 		}
-		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo) { return SweepTest(direction, out hitInfo, Mathf.Infinity); }
 	}
 
 	[RequireComponent(typeof(Rigidbody))]
@@ -244,9 +194,6 @@ namespace UnityEngine
 		Rigidbody m_Connected;
 		public Rigidbody connectedBody { get { return m_Connected; } set { m_Connected = value; hasOffset = false; } }
 		public Vector3 anchor { get; set; }
-		public Vector3 axis { get; set; } = Vector3.right;
-		public float breakForce { get; set; } = Mathf.Infinity;
-		public float breakTorque { get; set; } = Mathf.Infinity;
 		[NonSerialized] internal bool hasOffset;
 		[NonSerialized] internal Vector3 offPos;
 		[NonSerialized] internal Quaternion offRot;
@@ -293,32 +240,11 @@ namespace UnityEngine
 		static float Friction(Collider c) { PhysicMaterial m = c.sharedMaterial; return m != null ? m.dynamicFriction : 0.6f; }
 
 		// ---- queries ----
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Cast(origin, direction, Mathf.Infinity, DefaultRaycastLayers, false, out _); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Cast(origin, direction, distance, DefaultRaycastLayers, false, out _); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Cast(origin, direction, distance, layerMask, false, out _); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Cast(origin, direction, Mathf.Infinity, DefaultRaycastLayers, false, out hitInfo); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Cast(origin, direction, distance, DefaultRaycastLayers, false, out hitInfo); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(origin, direction, distance, layerMask, false, out hitInfo); }
-		public static bool Raycast(Ray ray) { return Cast(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers, false, out _); }
 		public static bool Raycast(Ray ray, float distance) { return Cast(ray.origin, ray.direction, distance, DefaultRaycastLayers, false, out _); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { return Cast(ray.origin, ray.direction, distance, layerMask, false, out _); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Cast(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers, false, out hitInfo); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Cast(ray.origin, ray.direction, distance, DefaultRaycastLayers, false, out hitInfo); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(ray.origin, ray.direction, distance, layerMask, false, out hitInfo); }
-
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray.origin, ray.direction, distance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return RaycastAll(ray.origin, ray.direction, distance, layerMask); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			var hits = new List<RaycastHit>();
-			Vector3 d = direction.normalized;
-			foreach (Collider c in Engine.Active<Collider>())
-				if (Accept(c, layerMask, false) && c.RayHit(origin, d, out float t, out Vector3 n) && t <= distance)
-					hits.Add(new RaycastHit(c, origin + d * t, n, t));
-			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
-			return hits.ToArray();
-		}
 
 		static bool Accept(Collider c, int mask, bool triggers)
 		{
@@ -338,8 +264,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction) { return CapsuleCast(point1, point2, radius, direction, out _, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo) { return CapsuleCast(point1, point2, radius, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float distance) { return CapsuleCast(point1, point2, radius, direction, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -409,7 +333,6 @@ namespace UnityEngine
 				// MovePosition teleports at the step; a kinematic body pushes with the velocity of that move.
 				b.kinVel = Vector3.zero;
 				if (b.hasMove) { b.hasMove = false; if (b.isKinematic) b.kinVel = (b.movePos - b.transform.position) / dt; b.transform.position = b.movePos; }
-				if (b.hasRot) { b.hasRot = false; b.transform.rotation = b.moveRot; }
 				// A body held by a joint keeps its pending forces for when the joint is gone (Destroy is deferred).
 				if (!Movable(b)) { if (!b.pinned || b.isKinematic) b.ClearForces(); continue; }
 				float im = 1f / b.mass;
@@ -518,8 +441,8 @@ namespace UnityEngine
 
 		static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal, Vector3 rel, bool withContact)
 		{
-			var c = new Collision { m_Collider = other, m_RelativeVelocity = rel };
-			if (withContact) c.m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal, m_This = self, m_Other = other } };
+			var c = new Collision { m_Collider = other };
+			if (withContact) c.m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal, m_Other = other } };
 			return c;
 		}
 
