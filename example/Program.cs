@@ -26,18 +26,10 @@ public static class Program
 				switch (words[0].ToLowerInvariant())
 				{
 					case "hold":
-						KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
-						Input.SetKey(key, true);
-						Engine.Run(Number(words, 2, 0.1f), Frame);
-						Input.SetKey(key, false);
-						Engine.Step(Frame);
+						Hold((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), Number(words, 2, 0.1f));
 						break;
 					case "click":
-						int button = (int)Number(words, 1, 0);
-						Input.SetMouseButton(button, true);
-						Engine.Run(Number(words, 2, 0.1f), Frame);
-						Input.SetMouseButton(button, false);
-						Engine.Step(Frame);
+						Hold(KeyCode.Mouse0 + (int)Number(words, 1, 0), Number(words, 2, 0.1f));
 						break;
 					case "look":
 						Input.SetAxis("Mouse X", Number(words, 1, 0));
@@ -63,6 +55,15 @@ public static class Program
 				Console.WriteLine("bad command: " + line + " (" + e.Message + ")");
 			}
 		}
+	}
+
+	/// <summary>Holds a key or mouse button down while time runs, then lets it go for a frame.</summary>
+	static void Hold(KeyCode key, float seconds)
+	{
+		Input.SetKey(key, true);
+		Engine.Run(seconds, Frame);
+		Input.SetKey(key, false);
+		Engine.Step(Frame);
 	}
 
 	static float Number(string[] words, int index, float fallback)

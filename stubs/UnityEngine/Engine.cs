@@ -171,11 +171,13 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in SceneObjects())
 				foreach (Component c in go.components.ToArray())
-					if (c is MonoBehaviour mb && mb.started && mb.enabled && Live(mb) && FindMethod(mb.GetType(), method, null, false) != null)
-					{
-						if (before != null) before();
-						Call(mb, method);
-					}
+				{
+					if (!(c is MonoBehaviour mb) || !mb.started || !mb.enabled || !Live(mb)) continue;
+					MethodInfo m = FindMethod(mb.GetType(), method, null, false);
+					if (m == null) continue;
+					if (before != null) before();
+					Invoke(mb, m, null);
+				}
 		}
 
 		internal static void Call(MonoBehaviour mb, string method)
