@@ -165,6 +165,22 @@ public class CameraManager : MonoBehaviour
 	
 		if (currentEvent.type == movieEventType.cameraSwitch)
 		{
+			// Before the last switch has fired, the shot playing (the last switch fired) stops and the
+			// last one takes the camera.
+			if (currentEventId < events.Length)
+			{
+				for (int i = currentEventId - 1; i >= 0; i--)
+				{
+					if (events[i].type == movieEventType.cameraSwitch)
+					{
+						events[i].listener.SendMessage("StopMovie", SendMessageOptions.DontRequireReceiver);
+						break;
+					}
+				}
+
+				currentEvent.listener.SendMessage("StartMovie", movieCamera, SendMessageOptions.DontRequireReceiver);
+			}
+
 			currentEvent.listener.SendMessage("JumpToEnd", SendMessageOptions.DontRequireReceiver);
 		}
 		else if(currentEvent.type == movieEventType.fadeIn)

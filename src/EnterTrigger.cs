@@ -22,7 +22,7 @@ public class EnterTrigger : MonoBehaviour
 
 		// The player is looked up by tag in Start; an object entering before that is compared
 		// against the serialized value.
-		if(other.gameObject != player) return;
+		if(other.transform.parent == null || other.transform.parent.gameObject != player) return;
 
 		if(listeners.Length > 0)
 		{

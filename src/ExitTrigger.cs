@@ -14,7 +14,7 @@ public class ExitTrigger : MonoBehaviour
 
 	void OnTriggerExit(Collider other)
 	{
-		if(other.gameObject != player) return;
+		if(other.transform.parent == null || other.transform.parent.gameObject != player) return;
 
 		foreach(Receiver r in listeners) r.listener.Invoke(r.method, 0);
 	}

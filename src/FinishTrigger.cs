@@ -9,11 +9,12 @@ public class FinishTrigger : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		// Tag "Player" is required; the entering collider must also hold PlayerInputController.
+		// Tag "Player" is required; the player's collider sits on a child of the object holding
+		// PlayerInputController.
 		if(other.tag == "Player")
 		{
 			//Block player input
-			other.GetComponent<PlayerInputController>().PlayerLock(true, true);
+			other.transform.parent.GetComponent<PlayerInputController>().PlayerLock(true, true);
 			
 			Fader.FadeOut();
 

@@ -135,13 +135,13 @@ public class MachineryTests : GameTest
 	public void J44_Cut_scene_plays_its_events_in_time_moves_the_camera_and_a_key_skips_to_the_end()
 	{
 		Transform camera = Obj("MovieCamera").transform;
-		CameraMover mover = Mover("Mover", 0);
+		CameraMover shotB = Mover("Shot B", 20), mover = Mover("Mover", 0);
 		CameraManager manager = Obj("Movie").AddComponent<CameraManager>();
 		manager.movieCamera = camera;
 		MovieEvent call = Event(movieEventType.callScript, 0.5f);
 		call.receiver.method = "Game.SetDifficulty"; call.receiver.argument = Listener.Argument.aInt; call.receiver.intArgument = 2;
 		manager.events = new[] { Event(movieEventType.fadeIn, 0), Event(movieEventType.cameraSwitch, 0.2f, mover.gameObject), call,
-			Event(movieEventType.fadeOut, 4), Event(movieEventType.cameraSwitch, 5, mover.gameObject) };
+			Event(movieEventType.fadeOut, 4), Event(movieEventType.cameraSwitch, 5, shotB.gameObject) };
 		WaypointCamera look = Obj("Look").AddComponent<WaypointCamera>();
 		look.target = Obj("Target", new Vector3(5, 0, 0)).transform;
 		Run(0.4f);
@@ -152,10 +152,11 @@ public class MachineryTests : GameTest
 		Near(0.5f, Overlay().a);
 		Near(new Vector3(0, 1, 10), camera.position, 0.5f);
 		Near(Vector3.right, look.transform.forward);
+		// Skipped during the first shot: the camera ends at the last switch's last waypoint and stays.
 		Press(KeyCode.Space);
-		Near(new Vector3(10, 1, 10), camera.position, 0.01f);
-		Near(Vector3.right, camera.forward);
 		Run(5);
+		Near(new Vector3(30, 1, 10), camera.position, 0.01f);
+		Near(Vector3.right, camera.forward);
 		Near(0.5f, Overlay().a);
 		Assert.False(manager.enabled);
 	}

@@ -110,9 +110,10 @@ public class TriggerTests : GameTest
 	[Fact]
 	public void J14_Enter_exit_start_loaded_and_gravity_triggers()
 	{
+		Floor();
+		GameObject hero = SpawnPlayer(new Vector3(0, 1.05f, 0));
 		Probe p = NewProbe();
-		GameObject hero = Body("Hero", Vector3.zero, "Player");
-		GameObject zone = Box("Zone", new Vector3(5, 0, 0), new Vector3(4, 2, 4), true);
+		GameObject zone = Box("Zone", new Vector3(5, 1, 0), new Vector3(4, 2, 4), true);
 		EnterTrigger enter = zone.AddComponent<EnterTrigger>();
 		enter.useOnce = true;
 		enter.objects = new[] { Say(p, "enter") };
@@ -122,7 +123,7 @@ public class TriggerTests : GameTest
 		script.useOnce = true;
 		script.onEnterListeners = new[] { Say(p, "script in") };
 		script.onExitListeners = new[] { Say(p, "script out") };
-		Body("Crate", new Vector3(5, 0, 1.2f));
+		Body("Crate", new Vector3(5, 1, 1.2f));
 		Obj("Start").AddComponent<StartTrigger>().listeners = new[] { Ping(p) };
 		Obj("Loaded").AddComponent<LevelLoadedTrigger>().onTrigger.receivers = new[] { Say(p, "loaded") };
 		GravityChangedTrigger gravity = Obj("Gravity").AddComponent<GravityChangedTrigger>();
@@ -134,7 +135,7 @@ public class TriggerTests : GameTest
 		Game.ResetGravity();
 		Assert.Equal(new[] { "loaded", "ping", "gravity" }, p.got);
 		p.got.Clear();
-		Put(hero, 5, 0, -1.2f); Put(hero, 0, 0); Put(hero, 5, 0, -1.2f);
+		Put(hero, 5, 1.05f, -1.2f); Put(hero, 0); Put(hero, 5, 1.05f, -1.2f);
 		Assert.Equal(new[] { "enter", "script in", "ping", "script out", "ping" }, p.got);
 	}
 
@@ -317,8 +318,6 @@ public class TriggerTests : GameTest
 		Engine.levels.AddRange(new[] { "First", "Second" });
 		Floor();
 		GameObject player = SpawnPlayer(new Vector3(0, 1.05f, 0));
-		player.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
-		player.transform.Find("Collider").tag = "Untagged";
 		Box("Finish", new Vector3(5, 1, 0), new Vector3(2, 2, 2), true).AddComponent<FinishTrigger>().nextLevel = "Second";
 		Put(player, 5);
 		Assert.True(player.GetComponent<PlayerInputController>().locked);
