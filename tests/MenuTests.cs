@@ -207,6 +207,9 @@ public class MenuTests : GameTest
 		ClickGui(GUI.drawn.First(d => d.text == "cancel"));
 		Assert.False(w.enabled);
 		Assert.Empty(GUI.drawn);
+		// Reopened in fullscreen, it shows the mode that is set.
+		w.enabled = true; Frames();
+		Assert.Equal("1024 x 768", GUI.drawn.First(d => d.kind == "Label").text);
 	}
 
 	static float Overlay() { return GameObject.Find("iTween Camera Fade").guiTexture.color.a; }

@@ -146,10 +146,9 @@ public class PlayerTests : GameTest
 	[Fact]
 	public void J30_Hits_pickup_death_crush_and_the_restart_prompt()
 	{
-		// Made before the floor: the stand-in resolves contacts in creation order, so the floor holds the player against the press.
+		Floor();
 		GameObject press = Box("Press", new Vector3(0, 4, 0), Vector3.one);
 		Rigidbody heavy = press.AddComponent<Rigidbody>(); heavy.mass = 20000; heavy.isKinematic = true;
-		Floor();
 		GameObject prompt = RestartPrompt();
 		GUITexture flash = GameObject.Find("Damage").guiTexture;
 		GameObject p = SpawnPlayer(new Vector3(0, 1.05f, 0)), shooter = Obj("Turret");

@@ -363,6 +363,11 @@ public class WeaponTests : GameTest
 		wheels.wheels = new[] { Wheel(cart.transform) }; wheels.target = player.transform;
 		Run(1);
 		Assert.True(cart.transform.position.x < 9.5f); Assert.NotEqual(Quaternion.identity, wheels.wheels[0].localRotation);
+
+		// Destroyed while it attacks: its scripts switch off with all of its components still there.
+		Move(player, 0, 17, 0.03f); Run(0.7f);
+		Assert.Equal(S.Attack, ai.state);
+		Object.Destroy(ai.gameObject); Frames();
 	}
 
 	[Fact]

@@ -288,7 +288,8 @@ namespace UnityEngine
 		public static bool lockCursor { get; set; }
 		public static bool showCursor { get; set; }
 		public static Resolution[] resolutions { get { return (Resolution[])list.Clone(); } }
-		public static Resolution currentResolution { get { return list[list.Length - 1]; } }
+		// Fullscreen reports the mode set; windowed, the desktop's (the largest listed).
+		public static Resolution currentResolution { get { return fullScreen ? new Resolution { width = width, height = height } : list[list.Length - 1]; } }
 
 		internal static void Reset() { width = 1280; height = 720; fullScreen = false; lockCursor = false; showCursor = true; pendingW = -1; }
 		static Screen() { Reset(); }

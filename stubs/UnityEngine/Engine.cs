@@ -345,30 +345,36 @@ namespace UnityEngine
 			if (obj is GameObject go)
 			{
 				List<Transform> below = go.transform.AllBelow();
-				foreach (Transform t in below)
-					foreach (Component c in t.gameObject.components.ToArray()) DestroyComponent(c);
+				var parts = new List<Component>();
+				foreach (Transform t in below) parts.AddRange(t.gameObject.components);
+				// As Unity: every OnDisable, then every OnDestroy, while all of the components are still there.
+				foreach (Component c in parts) Disable(c);
+				foreach (Component c in parts) DestroyComponent(c);
+				foreach (Component c in parts) if (!(c is Transform)) c.destroyed = true;
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				foreach (Transform t in below) { t.gameObject.destroyed = true; t.destroyed = true; all.Remove(t.gameObject); }
 			}
 			else if (obj is Component c && !(c is Transform))
 			{
+				Disable(c);
 				DestroyComponent(c);
+				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 			}
 			else obj.destroyed = true;
 		}
 
+		static void Disable(Component c)
+		{
+			if (!c.destroyed && c is MonoBehaviour mb && mb.awoken && Live(mb) && mb.enabled) Call(mb, "OnDisable");
+		}
+
 		static void DestroyComponent(Component c)
 		{
-			if (c.destroyed) return;
-			if (c is MonoBehaviour mb && mb.awoken)
-			{
-				if (Live(mb) && mb.enabled) Call(mb, "OnDisable");
-				Call(mb, "OnDestroy");
-				StopCoroutines(mb, null);
-				CancelInvoke(mb, null);
-			}
-			if (!(c is Transform)) c.destroyed = true;
+			if (c.destroyed || !(c is MonoBehaviour mb) || !mb.awoken) return;
+			Call(mb, "OnDestroy");
+			StopCoroutines(mb, null);
+			CancelInvoke(mb, null);
 		}
 
 		internal static void DestroyScene()

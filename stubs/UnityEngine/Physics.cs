@@ -343,7 +343,7 @@ namespace UnityEngine
 				moving.Add(b);
 			}
 
-			var all = new List<Shape>(); var solid = new List<Shape>(); var dyn = new List<Shape>();
+			var all = new List<Shape>(); var solid = new List<Shape>(); var dyn = new List<Shape>(); var statics = new List<Shape>();
 			var byBody = new Dictionary<Rigidbody, List<Shape>>();
 			foreach (Collider c in Engine.Active<Collider>())
 			{
@@ -352,11 +352,14 @@ namespace UnityEngine
 				var s = new Shape(c, b) { index = all.Count };
 				all.Add(s);
 				if (c.isTrigger || (b != null && !b.detectCollisions)) continue;
+				if (b == null) { statics.Add(s); continue; }
 				solid.Add(s);
 				if (Dynamic(b)) dyn.Add(s);
 				if (b != null) { if (!byBody.TryGetValue(b, out var l)) byBody[b] = l = new List<Shape>(); l.Add(s); }
 			}
 
+			// Static colliders come last, so a body squeezed between one and a moving collider ends outside the static one.
+			solid.AddRange(statics);
 			float maxMove = 0;
 			foreach (Rigidbody b in moving) maxMove = Mathf.Max(maxMove, b.velocity.magnitude * dt);
 			int steps = Mathf.Clamp(Mathf.CeilToInt(maxMove / MaxSubstepMove), 1, 20);
