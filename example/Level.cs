@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Builds in code what the game's scene would hold: the SystemObject with Game, gravity panels, the
-/// player prefab with its gravity gun, a spawn point and the GUI object for the crosshair text.
+/// player prefab with its gravity gun, a spawn point and the GUI object for the crosshair text and the
+/// pause: the in-game menu scene, the vignette and the options.
 /// </summary>
 public static class Level
 {
@@ -17,7 +18,15 @@ public static class Level
 		GameObject gui = new GameObject("GUI");
 		GameObject crosshairText = new GameObject("CrosshairText", typeof(GUIText));
 		crosshairText.transform.parent = gui.transform;
-		gui.AddComponent<GUIMainObject>().crosshairMessage = crosshairText.transform;
+		GUIMainObject main = gui.AddComponent<GUIMainObject>();
+		main.crosshairMessage = crosshairText.transform;
+		main.canPause = true;
+		Transform hud = Child("HUDCamera", gui.transform, Vector3.zero).transform;
+		Child("IngameMenu", hud, Vector3.zero).active = false;
+		main.vignette = Child("Vignette", gui.transform, Vector3.zero);
+		main.vignette.AddComponent<GUITexture>();
+		main.vignette.active = false;
+		main.options = OptionsMenu(hud);
 
 		GameObject checkpoint = new GameObject("Checkpoint");
 		checkpoint.transform.position = new Vector3(0, 1.05f, 0);
@@ -72,6 +81,7 @@ public static class Level
 		player.AddComponent<PlayerLogic>();
 		PlayerInputController input = player.AddComponent<PlayerInputController>();
 		player.AddComponent<DragRigidbody>();
+		player.AddComponent<Lander>();
 
 		GameObject gun = Child("GravityGun", cameraObject.transform, new Vector3(0.3f, -0.3f, 0.5f));
 		Animation clips = gun.AddComponent<Animation>();
@@ -99,6 +109,40 @@ public static class Level
 		weapon.primaryFireBehaviour = primary;
 		input.weaponObject = gun;
 		return player;
+	}
+
+	/// <summary>The options as the in-game menu holds them: the options and accept windows, kept hidden, with their texts, sliders and toggles.</summary>
+	static Options OptionsMenu(Transform hud)
+	{
+		Options options = Child("Options", hud, Vector3.zero).AddComponent<Options>();
+		GameObject window = Child("WindowOptions", options.transform, Vector3.zero);
+		options.windowOptions = window;
+		options.windowAccept = Child("WindowAccept", options.transform, Vector3.zero);
+		options.resolutionText = Child("Resolution", window.transform, Vector3.zero).AddComponent<TextMesh>();
+		options.qualityText = Child("Quality", window.transform, Vector3.zero).AddComponent<TextMesh>();
+		options.difficultyText = Child("Difficulty", window.transform, Vector3.zero).AddComponent<TextMesh>();
+		options.volumeSlider = Slider("Volume", window.transform, 0);
+		options.sensitivitySlider = Slider("Sensitivity", window.transform, -1);
+		options.fullscreenToggle = Toggle("Fullscreen", window.transform, -2);
+		options.muteToggle = Toggle("Mute", window.transform, -3);
+		window.active = options.windowAccept.active = false;
+		return options;
+	}
+
+	static GUISliderBase Slider(string name, Transform window, float y)
+	{
+		GUISliderBase slider = Child(name, window, new Vector3(0, y, 0)).AddComponent<GUISliderBase>();
+		slider.startPosition = Child("Start", window, new Vector3(-1, y, 0)).transform;
+		slider.endPosition = Child("End", window, new Vector3(1, y, 0)).transform;
+		return slider;
+	}
+
+	static GUIToggleBase Toggle(string name, Transform window, float y)
+	{
+		GUIToggleBase toggle = Child(name, window, new Vector3(0, y, 0)).AddComponent<GUIToggleBase>();
+		toggle.checker = Child("Check", toggle.transform, Vector3.zero).transform;
+		toggle.checker.gameObject.AddComponent<MeshRenderer>();
+		return toggle;
 	}
 
 	static GameObject Child(string name, Transform parent, Vector3 localPosition)

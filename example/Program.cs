@@ -79,5 +79,6 @@ public static class Program
 		Console.WriteLine("gravity " + Physics.gravity);
 		Console.WriteLine("health " + health);
 		Console.WriteLine("crosshair \"" + GameObject.Find("CrosshairText").guiText.text + "\"");
+		Console.WriteLine("paused " + Game.pause);
 	}
 }

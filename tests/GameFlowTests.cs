@@ -176,13 +176,19 @@ public class GameFlowTests : GameTest
 		Assert.Equal(2, pauses);
 		Messenger.RemoveListener("Pause", count);
 
-		GUIMainObject gui = PauseMenu();
+		// Escape on the start's level: time stops, so W moves nothing, until Escape again.
+		Level.Build(); Run(1.2f);
+		GUIMainObject gui = GUIMainObject.Instance;
 		GameObject menu = gui.guiScenes[0].gameObject, vignette = gui.vignette;
+		Vector3 at = Game.player.transform.position;
 		Press(KeyCode.Escape);
-		Assert.True(Game.pause && menu.active && vignette.active && gui.Cursor.cursor.gameObject.active);
+		Assert.True(Game.pause && menu.active && vignette.active);
 		Assert.False(Screen.lockCursor);
+		Input.SetKey(KeyCode.W, true); Run(0.5f);
+		Assert.Equal(at, Game.player.transform.position);
+		Input.SetKey(KeyCode.W, false);
 		Press(KeyCode.Escape);
-		Assert.False(Game.pause || menu.active || vignette.active || gui.Cursor.cursor.gameObject.active);
+		Assert.False(Game.pause || menu.active || vignette.active);
 		Assert.True(Screen.lockCursor);
 	}
 
@@ -254,7 +260,7 @@ public class GameFlowTests : GameTest
 		gui.canPause = true;
 		gui.options.windowOptions.active = true;
 		Press(KeyCode.Escape);
-		Assert.True(Game.pause);
+		Assert.True(Game.pause && gui.Cursor.cursor.gameObject.active);
 		Assert.False(gui.options.windowOptions.active);
 	}
 
