@@ -355,7 +355,8 @@ namespace UnityEngine
 				if (b == null) { statics.Add(s); continue; }
 				solid.Add(s);
 				if (Dynamic(b)) dyn.Add(s);
-				if (b != null) { if (!byBody.TryGetValue(b, out var l)) byBody[b] = l = new List<Shape>(); l.Add(s); }
+				if (!byBody.TryGetValue(b, out var l)) byBody[b] = l = new List<Shape>();
+				l.Add(s);
 			}
 
 			// Static colliders come last, so a body squeezed between one and a moving collider ends outside the static one.
