@@ -45,9 +45,9 @@ public class AudioPlayer : MonoBehaviour {
         // The timer counts down the remaining length of the current clip.
         if(timer > 0.0f) timer -= Time.deltaTime;
         if(timer <= 0.0f) OnTrackEnded();
-        // Once fewer than fadeTime seconds remain this runs every frame, restarting the fade each
-        // time.
-        if(timer < fadeTime) FadeMusicOut();
+        // With fadeBetweenTracks, once fewer than fadeTime seconds remain this runs every frame,
+        // restarting the fade each time.
+        if(fadeBetweenTracks && timer < fadeTime) FadeMusicOut();
 	}
 
     // player-specific start command

@@ -47,24 +47,19 @@ public class CameraManager : MonoBehaviour
 		// consecutive frames.
 		if (currentEventId < events.Length && events[currentEventId].start < currentTime)
 		{
-			if (currentEventId > 0)
-			{
-				oldEvent = events[currentEventId - 1];
-			}
-
 			currentEvent = events[currentEventId];
 			
 			switch(currentEvent.type)
 			{
 				case movieEventType.cameraSwitch:
-					// The previous event is stopped only if it has a listener; StopMovie is sent
-					// even when that event was not a camera switch.
+					// The last camera switch that fired is stopped, if it has a listener.
 					if (oldEvent != null && oldEvent.listener != null)
 					{
 						oldEvent.listener.SendMessage("StopMovie", SendMessageOptions.DontRequireReceiver);
 					}
 
 					currentEvent.listener.SendMessage("StartMovie", movieCamera, SendMessageOptions.DontRequireReceiver);
+					oldEvent = currentEvent;
 				break;
 
 				case movieEventType.callScript:
@@ -169,13 +164,9 @@ public class CameraManager : MonoBehaviour
 			// last one takes the camera.
 			if (currentEventId < events.Length)
 			{
-				for (int i = currentEventId - 1; i >= 0; i--)
+				if (oldEvent != null)
 				{
-					if (events[i].type == movieEventType.cameraSwitch)
-					{
-						events[i].listener.SendMessage("StopMovie", SendMessageOptions.DontRequireReceiver);
-						break;
-					}
+					oldEvent.listener.SendMessage("StopMovie", SendMessageOptions.DontRequireReceiver);
 				}
 
 				currentEvent.listener.SendMessage("StartMovie", movieCamera, SendMessageOptions.DontRequireReceiver);

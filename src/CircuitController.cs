@@ -84,7 +84,7 @@ public class CircuitController : MonoBehaviour {
         if (connected) {
             connected = false;
             connectTo.SendMessage("Enable", false, SendMessageOptions.DontRequireReceiver);
-            Sound.PlaySound(connectTo.gameObject, soundConnect);
+            Sound.PlaySound(connectTo.gameObject, soundDisable);
         }
         for (int i = index; i < hubs.Length; i++) {
             hubs[i].Disable();

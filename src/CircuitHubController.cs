@@ -14,12 +14,12 @@ public class CircuitHubController : MonoBehaviour, IEnable {
     public CircuitLineController[] segments = new CircuitLineController[0];
 
     void Awake() {
-        // Applies the Inspector state at start, before any child segments have been collected.
-        Enable(isOn);
         if (transform.GetChildCount() > 0) {
             // Child line segments are picked up only when this object has children.
             segments = GetComponentsInChildren<CircuitLineController>();
         }
+        // Applies the Inspector state at start, to the hub and its segments.
+        Enable(isOn);
     }
 
     #region interface IEnable

@@ -45,9 +45,9 @@ public class GUIMessage : MonoBehaviour, IShowable
 			// timer.
 			CancelInvoke();
 			OnShow();
+			return;
 		}
-		// State is set after the branches, so a Visible message briefly reads FadingIn even though
-		// OnShow has already set Visible.
+		// OnShow sets Visible once the fade-in ends.
 		state = States.FadingIn;
 	}
 	

@@ -45,7 +45,6 @@ public class GravitySurface : MonoBehaviour {
                 renderer.material = glowMaterial;
             }
             if (lightSource != null) {
-                // The light is only switched on here and never switched off.
                 lightSource.active = true;
             }
             isOn = true;
@@ -53,6 +52,9 @@ public class GravitySurface : MonoBehaviour {
         else {
             if (useMaterials) {
                 renderer.material = defaultMaterial;
+            }
+            if (lightSource != null) {
+                lightSource.active = false;
             }
             isOn = false;
         }

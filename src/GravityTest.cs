@@ -31,11 +31,11 @@ public class GravityTest : MonoBehaviour
     }
 
     /// <summary>
-    /// Gravity is set as a unit vector, which leaves it at magnitude 1, not defaultGravity's 9.8.
+    /// Gravity takes the game's strength of 9.8 along the direction.
     /// </summary>
     void SwitchGravity(Vector3 direction)
     {
-        Physics.gravity = direction;
+        Physics.gravity = direction * 9.8f;
         // Listeners read Physics.gravity, so it must be set before the message is sent.
         Messenger.Invoke("OnGravityChanged");
     }

@@ -54,6 +54,13 @@ public class HammerScript : MonoBehaviour, IGravityListener
             return;
         }
 
+        // Without useUpdate, UpdateCoroutine moves the hammer and Update only traces the colliders.
+        if (useUpdate == false)
+        {
+            TraceColliders();
+            return;
+        }
+
         Vector3 nextPosition = GetNextFramePosition();
 
         if (box.Contains(nextPosition) == false)

@@ -230,9 +230,7 @@ public class LiftSystem : MonoBehaviour {
         Debug.Log("waiting for input");
         yield return new WaitForSeconds(time);
 
-        if (OnSameFloor() == false) {
-            // Any pending request is replaced by floor 3.
-            SetFloor(3);
+        if (NeedToMoveToFloor(inputFloor)) {
             Signal("move");
         } else {
             Signal("wait");

@@ -216,6 +216,8 @@ public class Options : MonoBehaviour {
 		StopCoroutine("ApplyScreenSettingsCoroutine");
 		// Reset so the next confirmation counts down from 10 again.
 		waitFor = 10;
+		// The accepted screen becomes the revert target.
+		StoreScreenSettings();
 		Settings.Save();
 		onAccept.Send(this);
 	}

@@ -19,8 +19,7 @@ public class ScreenFader : MonoBehaviour {
 		}
 		
 		
-		// Stops once one second has passed regardless of TimeToFade.
-		if(timeLeft >= 1){
+		if(timeLeft >= TimeToFade){
 			fading = false;
 		}
 		

@@ -6,7 +6,7 @@ public class Settings : MonoBehaviour {
 	private const int defaultScreenHeight = 720;
 	private const int defaultFullscreen = 0;
 	private const int defaultQualityLevel = 3;
-	private const float defaultSoundVolume = 100f;
+	private const float defaultSoundVolume = 1f;
 	private const int defaultMuteSound = 0;
 	private const float defaultMouseSensitivity = 0.3f;
 	private const int defaultDifficultyLevel = 2;

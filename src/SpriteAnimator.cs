@@ -8,24 +8,21 @@ public class SpriteAnimator : MonoBehaviour {
 
     private int rowNumber;
     private int columnNumber;
-    private int count;
 
     private Vector2 offset = Vector2.zero;
 	
 	// Update is called once per frame
 	void Update () {
-        SetAnimationSprite(columns, rows, rowNumber, columnNumber, columns, count);
-        count++;
+        SetAnimationSprite(columns, rows, rowNumber, columnNumber, columns * rows, (int)(Time.time * fps));
 	}
 
     /// <summary>
     /// The last two parameters are used as tile count and current index despite their names; the
-    /// caller passes columns and the frame counter.
+    /// caller passes all tiles and the index reached at fps tiles a second.
     /// </summary>
     void SetAnimationSprite(int columns, int rows, int rowNumber, int columnNum, int Count, int fps) {
         int index = fps;
 
-        // Only the first row cycles because the count is wrapped by columns, so vIndex stays 0.
         index %= Count;
 
         //Size of every tile

@@ -31,6 +31,8 @@ public class TriggerableObject : UnityBehaviour
 	{
 		if(!playerOnly || (playerOnly && other.tag == "Player" && Game.IsPlayerAlive()))
 		{
+			if(triggerOnce && triggered) return;
+
 			OnExit(other);
 			OnExit(other.transform.parent);
 

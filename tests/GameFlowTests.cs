@@ -241,7 +241,7 @@ public class GameFlowTests : GameTest
 
 		Settings.Reset(); Frames(1);
 		Assert.Equal(new[] { 1280, 720, 3 }, new[] { Screen.width, Screen.height, QualitySettings.GetQualityLevel() });
-		Assert.Equal(100f, Sound.volume);
+		Assert.Equal(new[] { 1f, 1f }, new[] { Sound.volume, AudioListener.volume });
 		Assert.False(Screen.fullScreen || Sound.mute);
 
 		PlayerPrefs.SetInt("ScreenWidth", 640); PlayerPrefs.SetInt("ScreenHeight", 480); PlayerPrefs.SetInt("Quality", 0);

@@ -27,10 +27,16 @@ public class GravityTests : GameTest
 		panel.groupId = group;
 		panel.defaultMaterial = new Material(Shader.Find("Diffuse"));
 		panel.glowMaterial = new Material(Shader.Find("Self-Illumin/Diffuse"));
+		panel.lightSource = Obj(name + " light", at, go.transform);
 		return panel;
 	}
 
-	static bool Lit(GravitySurface panel) { return panel.renderer.sharedMaterial == panel.glowMaterial; }
+	static bool Lit(GravitySurface panel)
+	{
+		bool glows = panel.renderer.sharedMaterial == panel.glowMaterial;
+		Assert.Equal(glows, panel.lightSource.active);
+		return glows;
+	}
 
 	static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
 	{
@@ -89,7 +95,7 @@ public class GravityTests : GameTest
 		Assert.True(Lit(floor) && !Lit(wall) && !Lit(twin));
 		Obj("Keypad").AddComponent<GravityTest>();
 		Press(KeyCode.Keypad6);
-		Assert.Equal(Vector3.right, Physics.gravity);
+		Near(Vector3.right * 9.8f, Physics.gravity);
 		Assert.Equal(3, probe.Count("Gravity"));
 	}
 
@@ -225,6 +231,17 @@ public class GravityTests : GameTest
 		Frames(2);
 		Assert.Null(piece.GetComponent<Joint>());
 		Assert.True(piece.rigidbody.velocity.x > 9.8f && piece.transform.position.x > 0);
+	}
+
+	[Fact]
+	public void J23_A_hammer_moves_at_its_speed_and_stops_at_a_tracked_collider()
+	{
+		GameObject anvil = Box("Anvil", new Vector3(0, 2, 0), Vector3.one);
+		HammerScript hammer = Make<HammerScript>("Hammer", new Vector3(0, 5, 0), h => { h.speed = 1; h.limit = new Vector3(0, -10, 0); h.collidersToTrack = new[] { anvil.collider }; }, true);
+		Run(1);
+		Assert.InRange(hammer.transform.position.y, 3.95f, 4.05f);
+		Run(2);
+		Assert.InRange(hammer.transform.position.y, 2.95f, 3f);
 	}
 
 	[Fact]

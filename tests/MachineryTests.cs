@@ -199,9 +199,13 @@ public class MachineryTests : GameTest
 		Assert.Equal(1, Game.GetDifficulty());
 
 		GUITexture screen = Gui("Screen");
-		screen.gameObject.AddComponent<ScreenFader>();
+		ScreenFader screenFader = screen.gameObject.AddComponent<ScreenFader>();
+		screenFader.TimeToFade = 3;
 		Press(KeyCode.Keypad4);
+		Run(2f);
+		Assert.True(Field<bool>(screenFader, "fading"));
 		Run(1.1f);
+		Assert.False(Field<bool>(screenFader, "fading"));
 		Near(0.6f, screen.color.a);
 		Press(KeyCode.Keypad6);
 		Run(1.1f);
@@ -350,7 +354,7 @@ public class MachineryTests : GameTest
 		Near(2.1f, tex.material.GetTextureScale("_MainTex").x, 0.05f);
 		Assert.Equal(Vector2.one, texShared.GetTextureScale("_MainTex"));
 		Assert.Equal(new Vector2(0.25f, 0), linear.material.GetTextureOffset("_MainTex"));
-		Assert.Equal(new Vector2(0.25f, 0.75f), sprite.material.GetTextureOffset("_MainTex"));
+		Assert.Equal(new Vector2(0.25f, 0.5f), sprite.material.GetTextureOffset("_MainTex"));
 		Assert.Equal(new Vector2(0.25f, 0.25f), sprite.material.GetTextureScale("_MainTex"));
 		Near(1.1f, smooth.sharedMaterial.GetTextureOffset("_MainTex").x);
 		Near(0.55f, scroll.sharedMaterial.GetTextureOffset("_MainTex").y);
@@ -422,14 +426,15 @@ public class MachineryTests : GameTest
 	}
 
 	[Fact]
-	public void Cut_scene_skips_only_on_its_key_to_its_last_event_and_a_camera_switch_stops_the_previous_mover()
+	public void Cut_scene_skips_only_on_its_key_to_its_last_event_and_a_camera_switch_stops_the_last_switched_mover()
 	{
 		Transform camera = Obj("MovieCamera").transform;
 		CameraMover first = Mover("First", 0), second = Mover("Second", 50);
 		CameraManager manager = Obj("Movie").AddComponent<CameraManager>();
 		manager.movieCamera = camera;
 		manager.escapeKey = CameraManager.KeyToEscape.Selected; manager.key = KeyCode.Escape;
-		manager.events = new[] { Event(movieEventType.cameraSwitch, 0, first.gameObject), Event(movieEventType.cameraSwitch, 1, second.gameObject),
+		manager.events = new[] { Event(movieEventType.cameraSwitch, 0, first.gameObject), Event(movieEventType.fadeOut, 0.5f),
+			Event(movieEventType.cameraSwitch, 1, second.gameObject),
 			Event(movieEventType.fadeIn, 9) };
 		Run(0.5f);
 		Press(KeyCode.Space);

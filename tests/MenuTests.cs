@@ -138,6 +138,11 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { 1920, 1080, 1, 0, 1 }, new[] { Screen.width, PlayerPrefs.GetInt("ScreenHeight"), PlayerPrefs.GetInt("Fullscreen"), PlayerPrefs.GetInt("Quality"), PlayerPrefs.GetInt("Mute") });
 		Assert.Equal(0.75f, PlayerPrefs.GetFloat("Volume"), 3);
 		Assert.Equal(5, GameStats.menuId);
+		// A later unaccepted change goes back to the accepted screen.
+		ClickOn(b[0]); ClickOn(b[4]);
+		Run(10.5f);
+		Assert.Equal(new[] { 1920, 1080 }, new[] { Screen.width, Screen.height });
+		Assert.True(Screen.fullScreen);
 	}
 
 	[Fact]

@@ -97,7 +97,7 @@ public class TriggerTests : GameTest
 		// Its collider sits on a child, as the player's does: Trigger names the parent of what enters.
 		Obj("Box", new Vector3(5, 1, 1.4f), Body("Crate", new Vector3(5, 1, 1.4f), collider: false).transform).AddComponent<BoxCollider>();
 		Frames(2);
-		Put(player, 5); Put(player, 0); Put(player, 5);
+		Put(player, 5); Put(player, 0); Put(player, 5); Put(player, 0);
 		Assert.Equal(new[] { "any", "legacy", "in", "out" }, p.got);
 
 		TriggerBase tb = Obj("Base").AddComponent<TriggerBase>();
@@ -301,6 +301,12 @@ public class TriggerTests : GameTest
 		Game.ShowMessage("Again");
 		Assert.True(message.gameObject.active);
 		Assert.Equal("Again", message.GetText());
+		// Shown again while visible, it hides showFor after the last Show.
+		Run(1.1f);
+		message.Show(); Run(1); message.Show(); Run(1.5f);
+		Assert.Equal(GUIMessage.States.Visible, message.state);
+		Run(0.6f);
+		Assert.Equal(GUIMessage.States.FadingOut, message.state);
 
 		GUIMainObject.SetCrosshairText("Aim");
 		Assert.Equal("Aim", gui.crosshairMessage.guiText.text);

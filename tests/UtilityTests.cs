@@ -102,6 +102,10 @@ public class UtilityTests : GameTest
 		Assert.False(p.audio.isPlaying || p.enabled);
 		p.SendMessage("StartPlayer", 1); Run(1.5f);
 		Assert.True(p.audio.isPlaying); Assert.Equal("c", p.audio.clip.name);
+		Run(0.45f);
+		Assert.Equal(1f, p.audio.volume);
+		p.fadeBetweenTracks = true; Frames(2);
+		Assert.Equal("c", p.audio.clip.name); Assert.InRange(p.audio.volume, 0f, 0.9f);
 		p.SendMessage("StopPlayer"); Frames(1);
 		Assert.False(p.audio.isPlaying || p.enabled);
 		p.SendMessage("PlaySingle", (object)0); Run(0.5f);

@@ -450,10 +450,10 @@ public class WeaponTests : GameTest
 		Assert.Equal(D.opened, cabin.GetState());
 		player.transform.position = new Vector3(0, 7.05f, 30); Run(2);
 		Assert.True(lift.isUserInside); Assert.Equal(D.closed, cabin.GetState());
-		Run(2.1f);
-		Assert.Equal(L.Moving, lift.currentState);
-		Run(2.1f);
-		Assert.Equal(3, lift.currentFloor); Assert.Equal(18, cabin.transform.position.y, 3);
+		Run(4.2f);
+		Assert.Equal(L.Arrived, lift.currentState); Assert.Equal(6, cabin.transform.position.y, 3);
+		lift.SendMessage("SetFloor", (object)0); Run(3.2f);
+		Assert.Equal(0, lift.currentFloor); Assert.Equal(0, cabin.transform.position.y, 3);
 
 		var system = Obj("LiftSystemTest").AddComponent<LiftSystemTest>();
 		var car = Doors("Car", new Vector3(10, 0, 0));
@@ -492,24 +492,27 @@ public class WeaponTests : GameTest
 	{
 		Player();
 		Material off = new Material(Shader.Find("Off")), on = new Material(Shader.Find("On"));
-		var hubs = new CircuitHubController[3];
-		for (int i = 0; i < 3; i++)
+		// The fourth hub is outside the circuit and set on in the inspector.
+		var hubs = new CircuitHubController[4];
+		for (int i = 0; i < 4; i++)
 		{
 			var hub = Box("Hub" + i, new Vector3(i * 5, 1.7f, 6), Vector3.one);
 			Box("Line", hub.transform.position + Vector3.right * 2, Vector3.one).AddComponent<CircuitLineController>().transform.parent = hub.transform;
 			hub.active = false;
 			hubs[i] = hub.AddComponent<CircuitHubController>();
-			hubs[i].materialOff = off; hubs[i].materialOn = on;
+			hubs[i].materialOff = off; hubs[i].materialOn = on; hubs[i].isOn = i == 3;
 			hub.active = true;
 		}
 		GameObject lamp = Obj("Lamp"), circuitObject = Off("Circuit");
 		lamp.AddComponent<MeshRenderer>(); lamp.AddComponent<CircuitLineController>();
 		var circuit = circuitObject.AddComponent<CircuitController>();
-		circuit.connectTo = lamp.transform; circuit.hubs = hubs; circuit.soundConnect = Clip("connect", 1);
+		circuit.connectTo = lamp.transform; circuit.hubs = new[] { hubs[0], hubs[1], hubs[2] };
+		circuit.soundConnect = Clip("connect", 1); circuit.soundDisable = Clip("cut", 1);
 		System.Func<int, bool> lit = i => hubs[i].renderer.sharedMaterial == on && hubs[i].segments[0].renderer.material.GetFloat("_Power") == 1;
 		System.Action<int> hit = i => hubs[i].SendMessage("OnHit", new HitInfo());
 		circuitObject.active = true; Frames();
 		Assert.False(circuit.connected); Assert.False(lit(0)); Assert.Equal(0, lamp.renderer.material.GetFloat("_Power"));
+		Assert.True(lit(3));
 
 		hit(1);
 		Assert.False(lit(1));
@@ -521,6 +524,6 @@ public class WeaponTests : GameTest
 
 		hit(1);
 		Assert.True(lit(0)); Assert.False(lit(1)); Assert.False(lit(2)); Assert.False(circuit.connected);
-		Assert.Equal(0, lamp.renderer.material.GetFloat("_Power"));
+		Assert.Equal(0, lamp.renderer.material.GetFloat("_Power")); Assert.Equal("cut", lamp.audio.clip.name);
 	}
 }
