@@ -61,7 +61,7 @@ public class DroidAttack : AttackController {
 			bool doTrace = false;
 			float localVelocity = deltaPosition.magnitude;
 						
-			if(playerDirection.magnitude > minTargetDistance || playerDirection.magnitude < maxTargetDistance)
+			if(playerDirection.magnitude > maxTargetDistance || playerDirection.magnitude < minTargetDistance)
 			{
 				doTrace = true;
 			}
@@ -81,9 +81,8 @@ public class DroidAttack : AttackController {
 				transform.rotation = Quaternion.RotateTowards(transform.rotation, toRotation, traceSpeed);
 			}
 			else {
-				// This reset happens after the wheels read localVelocity, so the wheels keep
-				// turning even when the droid does not move.
-				deltaPosition = Vector3.zero;
+				// The droid does not move, so its wheels do not turn.
+				localVelocity = 0;
 			}
 		
 			foreach(Transform wheel in wheels) {

@@ -58,7 +58,7 @@ public class HeadBob : MonoBehaviour
         // cycle.
         float bobY = Mathf.Sin(offset * 2f) * bobVertical * walker.movementControl.movementModifier;
         float bobX = Mathf.Cos(offset) * bobHorizontal * walker.movementControl.movementModifier;
-        Vector3 newPosition = new Vector3(0, walker.cameraVerticalOffset + bobY, bobX);
+        Vector3 newPosition = new Vector3(bobX, walker.cameraVerticalOffset + bobY, 0);
         cameraObject.localPosition = newPosition;
 
         // readyToStep gives exactly one OnStep each time bobY crosses from above zero to zero or

@@ -50,15 +50,15 @@ public class LaserRayController : MonoBehaviour
     {
         hit = ShotHandler.Hit(new Ray(raycastTransform.position, raycastTransform.forward));
 
-        // Hits closer than distanceMin push the endpoint past the hit point along the ray.
+        // Hits closer than distanceMin (or none, at distance zero) end the ray distanceMin from
+        // the origin.
         if (hit.distance < distanceMin)
         {
-            SetEndPoint(hit.point + raycastTransform.forward * distanceMin);
+            SetEndPoint(raycastTransform.position + raycastTransform.forward * distanceMin);
         }
         else if (hit.distance > distanceMax)
         {
-            // Far hits are cut to distanceMax from the origin. A distance of zero falls into the
-            // first branch.
+            // Far hits are cut to distanceMax from the origin.
             SetEndPoint(raycastTransform.position + raycastTransform.forward * distanceMax);
         }
         else

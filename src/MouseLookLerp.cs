@@ -80,10 +80,8 @@ public class MouseLookLerp : MonoBehaviour {
         float sens = Mathf.Lerp(sensitivityMin, sensitivityMax, sensitivity) * camera.fov;
 		
 		if(activated) {
-            if (lookAtTarget && viewTarget != null) {
-                // At difficulty above 1 the aim assist is skipped, and so is the rotation update
-                // for that frame.
-                if (Game.GetDifficulty() > 1) return;
+            // At difficulty above 1 the aim assist is skipped and the mouse turns the view.
+            if (lookAtTarget && viewTarget != null && Game.GetDifficulty() <= 1) {
                 Quaternion targetRotation = Quaternion.LookRotation(viewTarget.transform.position - transform.position);
                 Quaternion initial = transform.rotation;
                 // The world rotation is set briefly to read it back as a local rotation, then

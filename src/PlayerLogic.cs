@@ -208,8 +208,7 @@ public class PlayerLogic : UnityBehaviour
 
 	public void Revive ()
 	{
-		// Health is reset to 100 rather than healthMax.
-		health = 100;
+		health = healthMax;
 		isDying = false;
 	}
 	

@@ -15,7 +15,7 @@ public class RetreatController : IdleController {
 		AI.PowerTo(1, toIdleTime);
 		yield return new WaitForSeconds(toIdleTime * colliderActivationRatio);
 		AI.hitCollider.enabled = false;
-		// Ends without calling OnIdle, so BasicAI stays in the Closing state.
 		yield return new WaitForSeconds(toIdleTime * (1 - colliderActivationRatio));
+		AI.OnIdle();
 	}
 }

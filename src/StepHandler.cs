@@ -28,9 +28,8 @@ public class StepHandler : MonoBehaviour {
 		if(audio == null) return;
 		
 		RaycastHit hit = new RaycastHit();
-		// Casts along world down, not along the current gravity, so on tilted gravity it may miss
-		// the floor.
-		Physics.Raycast(transform.position, -Vector3.up, out hit);
+		// Casts along the player's own down, so on a wall it finds the wall.
+		Physics.Raycast(transform.position, -transform.up, out hit);
 		if(hit.collider != null && hit.collider.sharedMaterial != null)
 			material = hit.collider.sharedMaterial;
 				

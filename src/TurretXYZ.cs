@@ -46,9 +46,9 @@ public class TurretXYZ : MonoBehaviour
 	
 	void OnTriggerStay (Collider other)
 	{
-		// Firing is gated on the vRotator child's animation rather than the hRotator child used
-		// for opening.
-		if (other.tag == "Player" && !vRotator.GetChild (0).animation.isPlaying) 
+		// Fires only once open or close (hRotator's child) has finished, and not while fire
+		// (vRotator's child) still plays.
+		if (other.tag == "Player" && !hRotator.GetChild (0).animation.isPlaying && !vRotator.GetChild (0).animation.isPlaying) 
 		{
 			laser.SetActiveRecursively (true);
 			

@@ -102,8 +102,10 @@ public class PlayerTests : GameTest
 		Transform cam = Cam(p), spine = p.transform.Find("Spine");
 		Input.SetAxis("Vertical", 1);
 		bool stepped = false;
-		List<float> bob = Track(90, () => { stepped |= p.audio.isPlaying; return cam.localPosition.y; });
+		float sway = 0, surge = 0;
+		List<float> bob = Track(90, () => { stepped |= p.audio.isPlaying; sway = Mathf.Max(sway, Mathf.Abs(cam.localPosition.x)); surge = Mathf.Max(surge, Mathf.Abs(cam.localPosition.z)); return cam.localPosition.y; });
 		Assert.InRange(bob.Max() - bob.Min(), 0.1f, 0.5f);
+		Assert.InRange(sway, 0.05f, 0.5f); Assert.Equal(0, surge);
 		Assert.True(stepped);
 		Input.SetAxis("Vertical", 0);
 		p.transform.position = new Vector3(0, 6, 0);
@@ -115,6 +117,14 @@ public class PlayerTests : GameTest
 		Assert.True(Track(20, () => Mathf.Abs(cam.localPosition.y - rest)).Max() > 0.2f);
 		Run(0.5f);
 		Assert.InRange(cam.localPosition.y, rest - 0.01f, rest + 0.01f);
+
+		// Walking on a wall, the steps sound of the wall (the floor's material is no longer listed).
+		var stone = new PhysicMaterial();
+		Box("Wall", new Vector3(3, 5, 0), new Vector3(1, 10, 20)).collider.sharedMaterial = stone;
+		p.GetComponent<StepHandler>().materials = new[] { new MaterialImpact { physicMaterial = stone, playerFootstepSounds = Clip("stone", 0.2f) } };
+		GravitySurface.SetGravity(Vector3.right); Run(3);
+		Input.SetAxis("Vertical", 1);
+		Assert.Equal(1, Track(180, () => p.audio.isPlaying ? 1 : 0).Max());
 	}
 
 	[Fact]
@@ -132,7 +142,9 @@ public class PlayerTests : GameTest
 		Assert.InRange(Vector3.Angle(cam.forward, target.transform.position - cam.position), 0, 1);
 		Game.SetDifficulty(2); target.transform.position = cam.position - new Vector3(0, 0, 5);
 		Vector3 before = cam.forward; Run(1);
-		Assert.Equal(before, cam.forward);
+		Assert.InRange(Vector3.Angle(before, cam.forward), 0, 1);
+		Input.SetAxis("Mouse X", 0.01f); Frames(); Input.SetAxis("Mouse X", 0); Run(5);
+		Assert.InRange(Vector3.Angle(before, cam.forward), 5, 7);
 		Transform look = Obj("Look").AddComponent<MouseLookScript>().transform, turn = Obj("Turn").AddComponent<MouseRotate>().transform;
 		Input.SetAxis("Mouse X", 60); Frames(); Input.SetAxis("Mouse X", 0); Run(5);
 		Assert.InRange(look.eulerAngles.y, 299.5f, 300.5f);
@@ -155,6 +167,7 @@ public class PlayerTests : GameTest
 		var logic = p.GetComponent<PlayerLogic>();
 		var input = p.GetComponent<PlayerInputController>();
 		var weapon = p.GetComponentInChildren<Weapon>();
+		logic.healthMax = 150;
 		logic.OnHit(new HitInfo(shooter, 60)); Run(0.25f);
 		Assert.Equal(new Color(0.8f, 0, 0, 0.5f), flash.color);
 		Run(0.8f);
@@ -169,7 +182,7 @@ public class PlayerTests : GameTest
 		Assert.Same(shooter, Game.killer);
 		p.transform.position = new Vector3(3, 1, 3);
 		Click(0); Run(2.5f);
-		Assert.True(logic.IsAlive());
+		Assert.Equal(150, Field<int>(logic, "health"));
 		Assert.False(weapon.hidden || input.locked || prompt.active);
 		Assert.Equal(new Vector3(0, 1, 0), p.transform.position);
 		iTween.MoveTo(press, iTween.Hash("y", 1.8f, "time", 0.5f)); Run(0.6f);

@@ -245,7 +245,9 @@ public class WeaponTests : GameTest
 
 		laser.enabled = true;
 		wall.transform.position = new Vector3(0, 1.7f, 2); Frames();
-		Assert.Equal(1.5f + 3, line.GetPosition(1).z, 3);
+		Assert.Equal(gun.forward.position.z + 3, line.GetPosition(1).z, 3);
+		wall.transform.position = new Vector3(0, 50, 0); Frames();
+		Assert.Equal(gun.forward.position + gun.forward.forward * 3, line.GetPosition(1));
 		wall.transform.position = new Vector3(0, 1.7f, 30); Frames();
 		Assert.Equal(gun.forward.position.z + 15, line.GetPosition(1).z, 3);
 
@@ -307,6 +309,7 @@ public class WeaponTests : GameTest
 		var player = Player();
 		var ai = Droid<DroidAttack>(new Vector3(0, 0.5f, 20), 180);
 		var wheel = Wheel(ai.transform);
+		Quaternion still = wheel.localRotation;
 		((DroidAttack)ai.attackScript).wheels = new[] { wheel };
 		ai.gameObject.active = true;
 		var head = ai.headTransform.renderer.material;
@@ -323,8 +326,15 @@ public class WeaponTests : GameTest
 		Assert.Equal(S.Attack, ai.state);
 		Assert.True(ai.hitCollider.enabled); Assert.True(ai.attackScript.weaponScript.enabled);
 		Assert.Equal(9, head.GetFloat("_RimScale"), 3);
-		Assert.True(ai.attackScript.weaponScript.doFire); Assert.True(ai.GetComponentInChildren<LineRenderer>().enabled);
-		Assert.True(ai.transform.position.z < 20); Assert.NotEqual(Quaternion.identity, wheel.localRotation);
+		// Between its min and max distance it holds its place with still wheels while it aims and fires; it closes in beyond max and backs away inside min.
+		Assert.True(Within(1.5f, () => ai.attackScript.weaponScript.doFire && ai.GetComponentInChildren<LineRenderer>().enabled));
+		Assert.Equal(20, ai.transform.position.z, 3); Assert.Equal(still, wheel.localRotation);
+		var attack = (DroidAttack)ai.attackScript;
+		attack.maxTargetDistance = 2.5f; Run(0.5f);
+		float closer = ai.transform.position.z;
+		Assert.True(closer < 19.95f); Assert.NotEqual(still, wheel.localRotation);
+		attack.maxTargetDistance = 5; attack.minTargetDistance = 4; Run(0.5f);
+		Assert.True(ai.transform.position.z > closer + 0.05f);
 
 		ai.SendMessage("OnHit", 40);
 		Assert.Equal(60, ai.healthScript.health); Assert.True(ai.animation.IsPlaying("hit"));
@@ -354,8 +364,8 @@ public class WeaponTests : GameTest
 			Move(player, droid.transform.position.x * 0.85f, 0, 0.7f);
 			Assert.Equal(S.Attack, droid.state); Assert.True(droid.attackScript.weaponScript.doFire);
 		}
-		Move(player, 0, 0, 1);
-		Assert.False(wall.hitCollider.enabled); Assert.Equal(S.Closing, wall.state);
+		Move(player, 0, 0, 1.1f);
+		Assert.False(wall.hitCollider.enabled); Assert.Equal(S.Idle, wall.state);
 
 		var cart = Obj("Cart", new Vector3(10, 0.5f, 0));
 		cart.AddComponent<Rigidbody>().isKinematic = true;
@@ -408,7 +418,9 @@ public class WeaponTests : GameTest
 
 		Move(player, 0, 5, 0.03f);
 		Assert.True(xy.animation.IsPlaying("open")); Assert.True(doors.IsPlaying("open")); Assert.False(turret.laser.active);
-		Run(0.6f);
+		Run(0.3f);
+		Assert.True(doors.IsPlaying("open")); Assert.False(turret3.laser.active);
+		Run(0.3f);
 		Assert.True(turret.laser.active); Assert.True(xy.animation.IsPlaying("fire"));
 		Assert.True(turret3.laser.active); Assert.True(gun.IsPlaying("fire"));
 		Assert.Equal(new Vector3(2, 0, -3).normalized, turret.rroot.forward);
