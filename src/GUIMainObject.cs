@@ -41,6 +41,8 @@ public class GUIMainObject : Singleton<GUIMainObject>
 	[SerializeField] private float messageTime = -100;
 	private bool isHidden = true;
 	private bool isFadingIn, isFadingOut;
+	// Set by the first click on the restart prompt, so a click during its hide delay does nothing.
+	private bool restartChosen;
 	
 	[System.Serializable]
 	public class CursorSettings
@@ -152,13 +154,15 @@ public class GUIMainObject : Singleton<GUIMainObject>
         // handling.
         if (mouseRestart != null && mouseRestart.gameObject.active)
         {
-            if (Input.GetMouseButtonUp(0))
+            if (!restartChosen && Input.GetMouseButtonUp(0))
             {
+                restartChosen = true;
                 StartCoroutine(HideMouseRestart());
                 Game.RestartCheckpoint();
             }
-            if (Input.GetMouseButtonUp(1))
+            if (!restartChosen && Input.GetMouseButtonUp(1))
             {
+                restartChosen = true;
                 StartCoroutine(HideMouseRestart());
                 Game.GameOver();
             }
@@ -218,6 +222,7 @@ public class GUIMainObject : Singleton<GUIMainObject>
         yield return new WaitForSeconds(1f);
         mouseRestart.gameObject.SetActiveRecursively(false);
         mouseRestart.Find("Background").renderer.material.color = new Color(1.0f, 0.1f, 0.0f, 0.0f);
+        restartChosen = false;
     }
 
 	private Vector3 GetMouseDelta()

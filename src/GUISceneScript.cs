@@ -1,14 +1,15 @@
    using UnityEngine;
 
 /// <summary>
-/// Saves the start positions of its rigidbodies and can put them back, so a physics scene can be
-/// replayed.
+/// Saves the start positions and rotations of its rigidbodies and can put them back, so a physics
+/// scene can be replayed.
 /// </summary>
 public class GUISceneScript : MonoBehaviour {
     public Transform[] rigids = new Transform[0];
     public Transform[] hideUs = new Transform[0];
     public Camera sceneCamera;
     public Vector3[] positions = new Vector3[0];
+    public Quaternion[] rotations = new Quaternion[0];
     public Receiver[] listeners = new Receiver[0];
 
     void Awake() {
@@ -33,6 +34,7 @@ public class GUISceneScript : MonoBehaviour {
             // Positions are appended, so positions[i] matches rigids[i] only while positions
             // starts empty.
             ArrayOps.Add<Vector3>(ref positions, rigid.position);
+            ArrayOps.Add<Quaternion>(ref rotations, rigid.rotation);
         }
     }
 
@@ -52,6 +54,9 @@ public class GUISceneScript : MonoBehaviour {
         for (int i = 0; i < rigids.Length; i++) {
             // Relies on positions being filled in the same order as rigids.
             rigids[i].position = positions[i];
+            rigids[i].rotation = rotations[i];
+            // Sleeping stops the body, so it starts again at rest as it was saved.
+            rigids[i].rigidbody.Sleep();
             CollisionTrigger trigger = rigids[i].GetComponent<CollisionTrigger>();
             if (trigger != null) {
                 // Clears the hit flag so the trigger can fire again on the next run.

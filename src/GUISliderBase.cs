@@ -32,11 +32,11 @@ public class GUISliderBase : GUIButtonBase
 			Vector3 mouseDelta = Vector3.Scale(delta, constrain) * scale;
 			Vector3 pos = Vector3.Lerp(startPosition.position, endPosition.position, value);
 			pos += mouseDelta;
-			transform.position = pos;
 			// Distance from start along the track over total length; with a range of 200 and pos 50
-			// from start, value is 0.25, and before start it is negative. Clamped so it stays in 0..1.
+			// from start, value is 0.25, and before start it is negative. Clamped so it stays in 0..1,
+			// and the handle is put at the clamped value, on the track.
 			value = Vector3.Dot(pos - startPosition.position, range) / range.sqrMagnitude;
-			value = Mathf.Clamp01(value);
+			Value = Mathf.Clamp01(value);
 		}
 		onMouse.Send(this);
 	}

@@ -141,8 +141,8 @@ public class Game : Singleton<Game> {
 			}
 			
 			// The lists are cleared after resuming; pausing creates new ones.
-			animationComponents = null;
-			audioSourceComponents = null;			
+			animationComponents.Clear();
+			audioSourceComponents.Clear();			
 			
 		}
 	}
@@ -301,6 +301,8 @@ public class Game : Singleton<Game> {
 	// Coroutines
     private static IEnumerator LoadLevelCoroutine(int mylevel){
 		
+		// A paused game is resumed first: the wait runs on scaled time, and the new level starts unpaused.
+		if(pause) pause = false;
 		Fader.FadeOut();
 		
 		// Loading waits one second for the fade, then resets gravity so the new scene starts
@@ -314,6 +316,7 @@ public class Game : Singleton<Game> {
 	
 	private static IEnumerator LoadLevelCoroutine(string mylevel){
 		
+		if(pause) pause = false;
 		Fader.FadeOut();	
 		
 		yield return new WaitForSeconds(1);
@@ -326,6 +329,7 @@ public class Game : Singleton<Game> {
 	
 	private static IEnumerator ExitGameCoroutine(){
 		
+		if(pause) pause = false;
 		Fader.FadeOut();	
 		
 		yield return new WaitForSeconds(1);

@@ -62,6 +62,8 @@ public class OptionsScript : MonoBehaviour
 		}           
 		bFullscreen = Screen.fullScreen;
 		qualityIndex = QualitySettings.GetQualityLevel();
+		volume = Mathf.RoundToInt(Sound.volume * 100);
+		bMute = Sound.mute;
 	}
 	
 	void OnGUI()
@@ -160,6 +162,8 @@ public class OptionsScript : MonoBehaviour
 		string[] s = resolutions[resolutionIndex].Split(new char[]{'x', ' '});
 		Screen.SetResolution(int.Parse(s[0]), int.Parse(s[3]), bFullscreen);
 		QualitySettings.SetQualityLevel(qualityIndex, false);
+		Sound.mute = bMute;
+		Sound.volume = volume / 100f;
 	}
 	
 	public void Show()

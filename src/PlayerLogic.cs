@@ -125,7 +125,8 @@ public class PlayerLogic : UnityBehaviour
 		{
 			isDying = true;
 			Sound.FadeMusicOut();
-			gameObject.GetComponent<PlayerInputController> ().weaponObject.SendMessage("Hide");
+			if (gameObject.GetComponent<PlayerInputController> ().weaponObject != null)
+				gameObject.GetComponent<PlayerInputController> ().weaponObject.SendMessage("Hide");
 			gameObject.GetComponent<PlayerInputController> ().locked = true;
 			Sound.PlaySound (Game.Hash("target", gameObject, "skip", true, "clip", deathClip, "volume", 1.0f));
 			GUIMainObject.ShowMouseRestart();

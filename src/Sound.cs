@@ -23,6 +23,8 @@ public class Sound : Singleton<Sound> {
 	public static bool mute {
 		get { return isMuted; }
 		set {
+			// Setting the state it already has changes nothing, so the held volume is kept.
+			if (value == isMuted) return;
 			if (value) {
 				// isMuted is still false here, so the listener volume is saved and the zero is
 				// written to AudioListener. isMuted is assigned last.

@@ -98,7 +98,10 @@ public class SpawnPoint : MonoBehaviour {
 			PlayerOrientation.SetBy( checkpoints [i] );
 		}
 		
-		Game.player.GetComponent<PlayerInputController>().weaponObject.SendMessage("ShowWeaponImmediate");
+		// Only a player with a gun gets it shown again, as the start shows it only with showPlayerWeapon.
+		if(Game.player.GetComponent<PlayerInputController>().weaponObject != null && Game.player.GetComponent<PlayerLogic>().hasGun){
+			Game.player.GetComponent<PlayerInputController>().weaponObject.SendMessage("ShowWeaponImmediate");
+		}
 		Game.player.GetComponent<PlayerLogic>().Revive();
 		Game.player.GetComponent<PhysicalWalker>().platformControl.Reset();
 		

@@ -38,9 +38,9 @@ public class TriggerScript : MonoBehaviour
 	{
 		Gizmos.DrawIcon(transform.position, "trigger.tif");
 
-		// The box is drawn only when the collider is a BoxCollider; another collider type leaves
-		// target null here.
-		if(collider == null) return;
+		// The box is drawn only when the collider is a BoxCollider; another collider type draws
+		// no box.
+		if(gameObject.GetComponent<BoxCollider>() == null) return;
 
 		BoxCollider target = gameObject.GetComponent<BoxCollider>();
 

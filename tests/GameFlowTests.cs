@@ -147,6 +147,11 @@ public class GameFlowTests : GameTest
 		AssertNear(new Vector3(0, 45, 0), player.transform.eulerAngles, 1f);
 		Assert.Equal(new Vector2(10, 20), look.GetAngles());
 		Assert.Equal(Vector3.down, Physics.gravity.normalized);
+		// A player without a weapon object dies and restarts too.
+		player.GetComponent<PlayerInputController>().weaponObject = null;
+		player.SendMessage("OnHit", new HitInfo(100));
+		Game.RestartCheckpoint(); Run(2.1f);
+		Assert.True(Game.IsPlayerAlive() && !player.GetComponent<PlayerInputController>().locked);
 	}
 
 	[Fact]
@@ -190,6 +195,11 @@ public class GameFlowTests : GameTest
 		Press(KeyCode.Escape);
 		Assert.False(Game.pause || menu.active || vignette.active);
 		Assert.True(Screen.lockCursor);
+		// The main menu chosen while paused loads after the fade, unpaused.
+		Press(KeyCode.Escape);
+		Game.MainMenu(); Run(1.1f);
+		Assert.Equal(7, Application.loadedLevel);
+		Assert.False(Game.pause); Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]

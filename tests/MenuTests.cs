@@ -208,7 +208,8 @@ public class MenuTests : GameTest
 		Assert.Equal(1280, Screen.width);
 		ClickGui(GUI.drawn.First(d => d.text == "ok"));
 		Assert.Equal(new[] { 1024, 768, 4 }, new[] { Screen.width, Screen.height, QualitySettings.GetQualityLevel() });
-		Assert.True(Screen.fullScreen);
+		Assert.True(Screen.fullScreen && Sound.mute);
+		Assert.Equal(0.9f, Sound.volume, 3);
 		ClickGui(GUI.drawn.First(d => d.text == "cancel"));
 		Assert.False(w.enabled);
 		Assert.Empty(GUI.drawn);
@@ -306,6 +307,11 @@ public class MenuTests : GameTest
 		Assert.Equal(1f, s.value);
 		Drag(s, -500);
 		Assert.Equal(0f, s.value);
+		// Dragged on past the start, the handle stays on the track.
+		Point(s); Input.SetMouseButton(0, true); Frames();
+		Input.SetMousePosition(Input.mousePosition - new Vector3(100, 0, 0)); Frames();
+		Assert.Equal(-1f, s.transform.position.x, 3);
+		Input.SetMouseButton(0, false); Frames();
 		Point(other);
 		Assert.Equal(Color.yellow, other.renderer.material.color);
 		Input.SetMousePosition(Vector3.zero); Frames();

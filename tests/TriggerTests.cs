@@ -181,6 +181,10 @@ public class TriggerTests : GameTest
 		Assert.Equal(new[] { "crashed" }, GameObject.Find("Hero").GetComponent<Probe>().got);
 		Press(KeyCode.Space);
 		Assert.True(ball.transform.position.y > 2);
+		// Reset while falling and turned, it starts again at rest and upright.
+		Run(0.3f); ball.transform.rotation = Quaternion.Euler(0, 0, 30);
+		Press(KeyCode.Space);
+		Assert.Equal(Vector3.zero, ball.rigidbody.velocity); Assert.Equal(Quaternion.identity, ball.transform.rotation);
 		Run(1.5f);
 		Assert.Equal(new[] { "hit", "ping", "shot", "hit" }, p.got);
 	}

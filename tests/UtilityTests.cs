@@ -81,10 +81,12 @@ public class UtilityTests : GameTest
 	{
 		Obj("Mute").AddComponent<TestSoundMute>();
 		Sound.volume = 0.8f;
+		Sound.mute = false;
 		Assert.Equal(0.8f, AudioListener.volume);
 		Press(KeyCode.M);
 		Assert.True(Sound.mute); Assert.Equal(0f, AudioListener.volume); Assert.Equal(0.8f, Sound.volume);
 		Sound.volume = 0.6f;
+		Sound.mute = true;
 		Assert.Equal(0f, AudioListener.volume);
 		Input.SetKey(KeyCode.M, true); Run(0.5f);
 		Assert.True(Sound.mute);
