@@ -16,7 +16,7 @@ public class FadeScript : MonoBehaviour {
             iTween.Stop(gameObject);
         }
         iTween.ColorTo(gameObject, colorFinish, time);
-        // Listeners are called after the set time, whether or not the tween was cut short.
+        // Listeners are called after the set time, unless the opposite fade has started since.
         yield return new WaitForSeconds(time);
         foreach (Listener l in fadeins) {
             l.Call();
@@ -36,10 +36,12 @@ public class FadeScript : MonoBehaviour {
 
     public void FadeIn(float time) {
         // Started by name so StopCoroutine with the same name can stop it.
+        StopCoroutine("DoFadeOut");
         StartCoroutine("DoFadeIn", time);
     }
 
     public void FadeOut(float time) {
+        StopCoroutine("DoFadeIn");
         StartCoroutine("DoFadeOut", time);
     }
 

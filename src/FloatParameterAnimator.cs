@@ -21,10 +21,10 @@ public class FloatParameterAnimator : ParameterAnimator {
     public FloatParameterAnimator.CFloat fParameter = new FloatParameterAnimator.CFloat();
 
     /// <summary>
-    /// Field initializers run before this body, so parameter points at the serialized fParameter
+    /// Awake runs after the fields are loaded, so parameter points at the serialized fParameter
     /// instance.
     /// </summary>
-    public FloatParameterAnimator(){
+    void Awake(){
         parameter = fParameter;
     }
 }

@@ -29,8 +29,11 @@ public class LiftSystem : MonoBehaviour {
 
     public States currentState = States.None; 
 
+    private float groundHeight;
+
     void Start(){
         currentState=States.Inactive;
+        groundHeight = liftObject.position.y - currentFloor * floorHeight;
     }
 
     /// <summary>
@@ -97,14 +100,15 @@ public class LiftSystem : MonoBehaviour {
     }
 
     bool NeedToMoveToFloor(int floor) {
-        return (floor > -1 && OnSameFloor() == false);
+        return (floor > -1 && (OnSameFloor() == false || currentState == States.Moving));
     }
 
     /// <summary>
-    /// Signed result: moving from floor 3 to floor 1 at height 6 gives -12, so the cabin goes down.
+    /// Signed result from where the cabin is: moving from floor 3 to floor 1 at height 6 gives -12,
+    /// so the cabin goes down.
     /// </summary>
     float CountDistance(float floor) {
-        return ((floor - currentFloor) * floorHeight);
+        return (floor * floorHeight + groundHeight - liftObject.position.y);
     }
 
     void MoveToFloorByTime(float distance, float time) {
@@ -114,8 +118,7 @@ public class LiftSystem : MonoBehaviour {
 
         //get target position
         Vector3 targetPosition = new Vector3(0, distance, 0);
-        // The target is relative to the cabin's current position, so it must sit exactly on
-        // currentFloor or errors accumulate.
+        // The target is relative to the cabin's current position, which may lie between floors.
         targetPosition += liftObject.transform.position;
 
         //set target attributes
@@ -178,6 +181,8 @@ public class LiftSystem : MonoBehaviour {
 
     void Wait() {
         Debug.Log("waiting for: " + waitTime);
+        StopCoroutine("WaitForUserToEnter");
+        StopCoroutine("WaitForUserInput");
 
        if (IsUserInside() == false) {
             StartCoroutine("WaitForUserToEnter", waitTime);

@@ -37,7 +37,7 @@ public class TextureParameterAnimator : ParameterAnimator {
     /// <summary>
     /// Points the base parameter at the serialized CTexture so the base coroutine drives it.
     /// </summary>
-    public TextureParameterAnimator(){
+    void Awake(){
         parameter = textureParameter;
     }
 }

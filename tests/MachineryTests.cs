@@ -332,7 +332,9 @@ public class MachineryTests : GameTest
 	{
 		Renderer glow = Rend("Glow"), tex = Rend("Tex"), linear = Rend("Linear"), sprite = Rend("Sprite"), smooth = Rend("Smooth"), scroll = Rend("Scroll"), bolt = Rend("Bolt");
 		FloatParameterAnimator floats = glow.gameObject.AddComponent<FloatParameterAnimator>();
-		floats.animationTime = 2; floats.fParameter.floatName = "_Glow"; floats.fParameter.value = AnimationCurve.Linear(0, 0, 1, 1);
+		floats.animationTime = 2; floats.fParameter.value = AnimationCurve.Linear(0, 0, 1, 1);
+		// A copy loads the fields it was given.
+		floats.fParameter.floatName = "_Rim"; Object.Instantiate(glow.gameObject); floats.fParameter.floatName = "_Glow";
 		Material texShared = tex.sharedMaterial;
 		tex.gameObject.active = false;
 		TextureParameterAnimator scales = tex.gameObject.AddComponent<TextureParameterAnimator>();
@@ -350,7 +352,7 @@ public class MachineryTests : GameTest
 		Material shared = bolt.sharedMaterial;
 		bolt.gameObject.AddComponent<LightningBolt>(); bolt2.gameObject.AddComponent<LightningBolt>();
 		Run(1.1f);
-		Near(0.55f, glow.sharedMaterial.GetFloat("_Glow"));
+		Near(0.55f, glow.sharedMaterial.GetFloat("_Glow")); Near(0.55f, glow.sharedMaterial.GetFloat("_Rim"));
 		Near(2.1f, tex.material.GetTextureScale("_MainTex").x, 0.05f);
 		Assert.Equal(Vector2.one, texShared.GetTextureScale("_MainTex"));
 		Assert.Equal(new Vector2(0.25f, 0), linear.material.GetTextureOffset("_MainTex"));

@@ -466,6 +466,17 @@ public class WeaponTests : GameTest
 		Assert.Equal(L.Arrived, lift.currentState); Assert.Equal(6, cabin.transform.position.y, 3);
 		lift.SendMessage("SetFloor", (object)0); Run(3.2f);
 		Assert.Equal(0, lift.currentFloor); Assert.Equal(0, cabin.transform.position.y, 3);
+		// A move signalled while the cabin travels, back to the floor it left or on to another.
+		player.transform.position = new Vector3(0, 1.05f, 0);
+		lift.inputFloor = 2; lift.SendMessage("Signal", "move"); Run(0.5f);
+		lift.inputFloor = 0; lift.SendMessage("Signal", "move"); Run(0.6f);
+		Assert.Equal(0, lift.currentFloor); Assert.Equal(0, cabin.transform.position.y, 3);
+		lift.inputFloor = 1; lift.SendMessage("Signal", "move"); Run(0.5f);
+		lift.inputFloor = 2; lift.SendMessage("Signal", "move"); Run(2.6f);
+		Assert.Equal(2, lift.currentFloor); Assert.Equal(12, cabin.transform.position.y, 3);
+		// Opened again, the doors wait the full time from then, not from the first opening.
+		lift.SendMessage("Signal", "open"); player.transform.position = new Vector3(0, 13.05f, 30); Run(1.5f);
+		Assert.Equal(D.opened, cabin.GetState());
 
 		var system = Obj("LiftSystemTest").AddComponent<LiftSystemTest>();
 		var car = Doors("Car", new Vector3(10, 0, 0));
