@@ -24,12 +24,12 @@ public class AlignToGravity : MonoBehaviour {
 		// The material switches only when the two up directions are within angleThreshold degrees.
 		// The check avoids reassigning the same material.
 		if(Vector3.Angle(me.up, parent.up) < angleThreshold) {
-			if(parent.renderer.material != materialOn) {
+			if(parent.renderer.sharedMaterial != materialOn) {
 				parent.renderer.material = materialOn;
 			}
 		}
 		else {
-			if(parent.renderer.material != materialOff) {
+			if(parent.renderer.sharedMaterial != materialOff) {
 				parent.renderer.material = materialOff;
 			}
 		}

@@ -10,9 +10,8 @@ public class GravityAffectedObject : MonoBehaviour
 
     void Start()
     {
-        // The box takes the start position as its minimum, so limit needs non-negative components
-        // or the box is inverted.
-        limitBox.SetMinMax(transform.position, transform.position + limit);
+        // Min and Max keep the box valid when limit is negative on any axis.
+        limitBox.SetMinMax(Vector3.Min(transform.position, transform.position + limit), Vector3.Max(transform.position, transform.position + limit));
     }
 
     void OnDrawGizmosSelected()
@@ -23,13 +22,18 @@ public class GravityAffectedObject : MonoBehaviour
 
 	void Update () 
     {
+        // The editor runs this class for the gizmo's box; only play moves the object.
+        if (!Application.isPlaying)
+        {
+            return;
+        }
         // The object moves only while inside the box. After one step outside it stops for good,
         // slightly past the edge.
         if (limitBox.Contains(transform.position) == true)
         {
             // The unnormalised gravity vector is used, so a stronger gravity moves the object
             // faster.
-            transform.Translate(Physics.gravity * Time.deltaTime * speed);
+            transform.Translate(Physics.gravity * Time.deltaTime * speed, Space.World);
         }
 	}
 }

@@ -28,9 +28,9 @@ public class GravitySurface : MonoBehaviour {
     }
 
     /// <summary>
-    /// Named OnDisabled, not Unity's OnDisable, so it never runs on its own.
+    /// A destroyed panel, as on a level load, leaves the registry.
     /// </summary>
-    void OnDisabled() {
+    void OnDestroy() {
         ArrayOps.Remove<GravitySurface>(ref surfaces, this);
     }
 

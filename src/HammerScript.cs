@@ -121,8 +121,8 @@ public class HammerScript : MonoBehaviour, IGravityListener
 
         if (useUpdate == false)
         {
-            // Each gravity change starts another coroutine, and a second one can run beside the
-            // first until OnHammer stops them.
+            // A gravity change replaces the running coroutine, so only one moves the hammer.
+            StopCoroutine("UpdateCoroutine");
             StartCoroutine("UpdateCoroutine");
         }
         else

@@ -18,9 +18,9 @@ public class PhysicalObject : MonoBehaviour
 		if (GUIMainObject.paused)
 			return;
 		
-		// Drifts along gravity, masked per axis by moveVector and scaled by mass, until it is
-		// allowedOffset from where it started.
+		// Drifts along gravity per second, masked per axis by moveVector and scaled by mass, until
+		// it is allowedOffset from where it started.
 		if ((initialPosition - transform.position).magnitude < allowedOffset)
-			transform.position += Vector3.Scale (Physics.gravity, moveVector) * mass;
+			transform.position += Vector3.Scale (Physics.gravity, moveVector) * mass * Time.deltaTime;
 	}
 }

@@ -292,7 +292,7 @@ public class PhysicalWalker : UnityBehaviour
     /// cosine is above 0.95), so no jump happens while the body is still turning after a gravity
     /// change.
     /// </summary>
-    public bool canJump { get { return grounded && Vector3.Dot(transform.up, -Physics.gravity) > 0.95f; } }
+    public bool canJump { get { return grounded && Vector3.Dot(transform.up, -Physics.gravity.normalized) > 0.95f; } }
 
     public bool CanStandUpNew()
     {
@@ -733,6 +733,8 @@ public class PhysicalWalker : UnityBehaviour
             transform.parent = null;
             DetachPlatform();
             rigidbody.AddForce(-Physics.gravity * jumpingControl.jumpForce, ForceMode.Impulse);
+            // Uses up the press: out of the window, yet still held, so it jumps once.
+            jumpingControl.lastButtonDownTime = Time.time - WALLANGLE;
         }
     }
 
@@ -1119,7 +1121,8 @@ public class PhysicalWalker : UnityBehaviour
     private void OnGravityChanged(Vector3 gravity)
     {
         grounded = false;
-        gravityVector = gravity;
+        // Only the direction is kept; HandleGravity scales it by gravityValue.
+        gravityVector = gravity.normalized;
         // The align speed is the inverse of the distance to whatever lies below along gravity,
         // clamped. For example, a 2 unit gap with multiplier 1 gives 0.5 before clamping. A miss
         // returns distance 0, so the value becomes infinite and is clamped to alignSpeedMax.
@@ -1185,7 +1188,7 @@ public class PhysicalWalker : UnityBehaviour
             velocity = Vector3.Min(Vector3.zero, velocity) + (gravityVector * gravityValue) * Time.deltaTime;
         else
         {
-            velocity = movementControl.velocity + (gravityVector * Time.deltaTime);
+            velocity = movementControl.velocity + (gravityVector * gravityValue * Time.deltaTime);
 
             if (jumpingControl.jumping && jumpingControl.holdingJump)
             {

@@ -142,14 +142,14 @@ public class GravityTests : GameTest
 		align.parent = panel.transform; align.me = arrow.transform; align.materialOn = on; align.materialOff = off; align.alignSpeed = 20;
 
 		GravityAffectedObject affected = Obj("Affected").AddComponent<GravityAffectedObject>();
-		affected.speed = 1; affected.limit = new Vector3(2, 0, 0);
+		affected.speed = 1; affected.limit = new Vector3(2, 0, 0); affected.transform.rotation = Quaternion.Euler(0, 90, 0);
 		Mover mover = Obj("Mover", new Vector3(0, 0, 2)).AddComponent<Mover>();
 		mover.speed = 5; mover.LimitMin = Obj("Min", new Vector3(-1, 0, 2)).transform; mover.LimitMax = Obj("Max", new Vector3(1.5f, 0, 2)).transform;
 		Translate translate = Obj("Translate", new Vector3(0, 0, 4)).AddComponent<Translate>();
 		translate.speed = 5; translate.LimitMin = new Vector3(-1, 0, 4); translate.LimitMax = new Vector3(1.5f, 0, 4);
 		TranslateEx translateEx = Make<TranslateEx>("TranslateEx", new Vector3(0, 0, 6), t => { t.speed = 5; t.limit = new Vector3(1.5f, 0, 0); });
 		PhysicalObject drifting = Obj("Drifting", new Vector3(0, 0, 8)).AddComponent<PhysicalObject>();
-		drifting.mass = 0.01f; drifting.allowedOffset = 1;
+		drifting.mass = 0.2f; drifting.allowedOffset = 1;
 		Box("Wall", new Vector3(10, 0, 5), new Vector3(1, 10, 20));
 		Obj("Platform", new Vector3(7.5f, 0, 10)).AddComponent<FloatingPlatform>().speed = 2;
 		Rigidbody registered = Obj("Registered").AddComponent<Rigidbody>(), awake = Obj("Awake").AddComponent<Rigidbody>();
@@ -166,7 +166,7 @@ public class GravityTests : GameTest
 		Near(new Vector3(1.5f, 0, 2), mover.transform.position, 0.001f);
 		Near(new Vector3(1.5f, 0, 4), translate.transform.position);
 		Near(new Vector3(1.5f, 0, 6), translateEx.transform.position);
-		Assert.InRange(drifting.transform.position.x, 1, 1.1f);
+		Assert.InRange(drifting.transform.position.x, 1, 1.05f);
 		Assert.InRange(GameObject.Find("Platform").transform.position.x, 8.4f, 8.6f);
 		Assert.True(registered.IsSleeping() && !awake.IsSleeping());
 		GravitySurface.SetGravity(Vector3.up);
@@ -181,7 +181,10 @@ public class GravityTests : GameTest
 		Translate translate = Obj("Translate", new Vector3(0, 0, 2)).AddComponent<Translate>();
 		translate.speed = 5; translate.LimitMin = new Vector3(0, -2, 2); translate.LimitMax = new Vector3(0, 1, 2);
 		TranslateEx translateEx = Make<TranslateEx>("TranslateEx", new Vector3(0, 0, 4), t => { t.speed = 5; t.limit = new Vector3(0, -2, 0); });
+		GravityAffectedObject affected = Obj("Affected", new Vector3(0, 0, 6)).AddComponent<GravityAffectedObject>();
+		affected.speed = 1; affected.limit = new Vector3(0, -2, 0);
 		Run(0.6f);
+		Assert.InRange(affected.transform.position.y, -2.2f, -2f);
 		Assert.Equal(new[] { -2f, -2f, -2f }, new[] { mover.transform.position.y, translate.transform.position.y, translateEx.transform.position.y }, new FloatNear());
 		GravitySurface.SetGravity(Vector3.up);
 		Run(0.7f);
@@ -240,6 +243,10 @@ public class GravityTests : GameTest
 		HammerScript hammer = Make<HammerScript>("Hammer", new Vector3(0, 5, 0), h => { h.speed = 1; h.limit = new Vector3(0, -10, 0); h.collidersToTrack = new[] { anvil.collider }; }, true);
 		Run(1);
 		Assert.InRange(hammer.transform.position.y, 3.95f, 4.05f);
+		GravitySurface.SetGravity(Vector3.up);
+		Run(0.5f);
+		Assert.InRange(hammer.transform.position.y, 4.45f, 4.55f);
+		GravitySurface.SetGravity(Vector3.down);
 		Run(2);
 		Assert.InRange(hammer.transform.position.y, 2.95f, 3f);
 	}
@@ -281,6 +288,11 @@ public class GravityTests : GameTest
 		Assert.True(walker.isGrounded);
 		Assert.Equal(new[] { "Land" }, probe.got);
 		Assert.True(probe.fall > 1.5f);
+		walker.jumpingControl.jumpForce = 0.1f;
+		Input.SetKey(KeyCode.Space, true);
+		Run(0.3f);
+		Input.SetKey(KeyCode.Space, false);
+		Assert.True(walker.isGrounded, "a held jump jumps once");
 		player.GetComponent<PlayerInputController>().locked = true;
 		Input.SetKey(KeyCode.Space, true);
 		Assert.Equal(Vector3.zero, Hold(player, 0.5f, KeyCode.W));
@@ -308,6 +320,10 @@ public class GravityTests : GameTest
 		Object.Destroy(ceiling);
 		Run(0.2f);
 		Assert.True(!walker.crouchingControl.isCrouching && walker.movementControl.collider.enabled);
+		player.rigidbody.useGravity = false;
+		player.transform.position = new Vector3(0, 6.05f, 0);
+		Run(0.5f);
+		Assert.InRange(player.transform.position.y, 4.5f, 5.5f);
 	}
 
 	[Fact]
@@ -316,6 +332,8 @@ public class GravityTests : GameTest
 		Box("Wall", new Vector3(3, 5, 0), new Vector3(1, 10, 20));
 		GameObject player = Player();
 		GravitySurface.SetGravity(Vector3.right);
+		Run(0.8f);
+		Assert.InRange(Hold(player, 0.1f, KeyCode.Space).x, -0.1f, 0.1f);
 		Run(3f);
 		Assert.InRange(Vector3.Angle(player.transform.up, Vector3.left), 0, 5);
 		Assert.True(player.GetComponent<PhysicalWalker>().isGrounded);

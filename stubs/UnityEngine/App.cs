@@ -122,6 +122,7 @@ namespace UnityEngine
 		public static int loadedLevel { get; private set; }
 		public static string loadedLevelName { get; private set; }
 		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
 		/// <summary>Every address OpenURL was asked to open, in order (nothing is opened).</summary>
