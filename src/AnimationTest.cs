@@ -59,13 +59,13 @@ public class AnimationTest : MonoBehaviour {
 		
 		// The arrow pair shows while held and hides on release; J and K do the same as separate
 		// presses.
-		if(Input.GetKeyDown(KeyCode.UpArrow)) target.ShowNow();
+		if(Input.GetKeyDown(KeyCode.UpArrow)) { hidden = false; target.ShowNow(); }
 		
-		if(Input.GetKeyUp(KeyCode.UpArrow)) target.HideNow();
+		if(Input.GetKeyUp(KeyCode.UpArrow)) { hidden = true; target.HideNow(); }
 		
-		if(Input.GetKeyDown(KeyCode.J)) target.ShowNow();
+		if(Input.GetKeyDown(KeyCode.J)) { hidden = false; target.ShowNow(); }
 		
-		if(Input.GetKeyDown(KeyCode.K)) target.HideNow();
+		if(Input.GetKeyDown(KeyCode.K)) { hidden = true; target.HideNow(); }
 		
 		if(Input.GetKeyDown(KeyCode.H)) 
 		{

@@ -117,7 +117,7 @@ public class BasicAI : UnityBehaviour {
 			attackScript.enabled = false;
 			
 			if(voiceScript != null) {
-				voiceScript.PlayVoice(2);
+				voiceScript.PlayVoice(1);
 				voiceScript.SetState(AIState.Idle.GetHashCode());
 			}
 		}
@@ -128,9 +128,8 @@ public class BasicAI : UnityBehaviour {
 	}
 	
 	void Die() {
-		// Only allowed from the settled Attack or Idle states. A death during Opening or Closing
-		// is ignored.
-		if(_state != AIState.Attack && _state != AIState.Idle) {
+		// Allowed from Attack and Idle and from the Opening and Closing between them.
+		if(_state != AIState.Attack && _state != AIState.Idle && _state != AIState.Opening && _state != AIState.Closing) {
 			return;
 		}
 		

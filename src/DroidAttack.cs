@@ -44,6 +44,7 @@ public class DroidAttack : AttackController {
 	
 	protected override void Disable () {
 		log("Droid: disable {0}", rigidbody.velocity);
+		StopCoroutine("EnableCoroutine");
 		weaponScript.enabled = false;
 		rigidbody.velocity = Vector3.zero;
 	}

@@ -9,7 +9,7 @@ public class HealthController : UnityBehaviour {
 	public void OnDamage(int damage) {
 		health -= damage;
 		// OnDeath is sent every time damage lands at zero or below. BasicAI ignores it unless the
-		// state is Attack or Idle.
+		// state is Attack, Idle, Opening or Closing.
 		if(health <= 0) {
 			SendMessage("OnDeath");
 		}

@@ -82,8 +82,7 @@ public class LaserRayController : MonoBehaviour
         foreach (Transform t in rays)
         {
             t.GetComponent<LineRenderer>().enabled = show;
-            // Any child count above zero also indexes child 1, so a muzzle with children must have
-            // at least two.
+            // A muzzle may have no marker, a start marker or start and end markers.
             if (t.GetChildCount() > 0)
             {
                 if (t.GetChild(0) != null)
@@ -91,7 +90,7 @@ public class LaserRayController : MonoBehaviour
                     t.GetChild(0).gameObject.active = show;
                 }
 
-                if (t.GetChild(1) != null)
+                if (t.GetChildCount() > 1)
                 {
                     t.GetChild(1).gameObject.active = show;
                 }
@@ -150,7 +149,7 @@ public class LaserRayController : MonoBehaviour
                     t.GetChild(0).position = t.position;
                 }
 
-                if (t.GetChild(1) != null)
+                if (t.GetChildCount() > 1)
                 {
                     t.GetChild(1).position = position;
                 }

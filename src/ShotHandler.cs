@@ -17,6 +17,7 @@ public class ShotHandler : Singleton<ShotHandler>
 	/// argument read it.
 	/// </summary>
 	static RaycastHit hit = new RaycastHit(); 
+	static RaycastHit cameraHit = new RaycastHit();
 	static int frameId = -1; 
 
 	void Start()
@@ -93,9 +94,10 @@ public class ShotHandler : Singleton<ShotHandler>
 		{
 			Transform trans = Camera.main.transform; 
 			Physics.Raycast(trans.position, trans.forward, out hit);
+			cameraHit = hit;
 		}
 		
-		return hit; 
+		return cameraHit; 
 	}
 
 
@@ -106,9 +108,10 @@ public class ShotHandler : Singleton<ShotHandler>
 			Transform trans = Camera.main.transform; 	
 			Debug.DrawRay(trans.position, trans.forward);
 			Physics.Raycast(trans.position, trans.forward, out hit, distance);
+			cameraHit = hit;
 		}
 
-		return hit; 
+		return cameraHit; 
 	}
 
 

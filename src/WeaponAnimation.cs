@@ -63,12 +63,14 @@ public class WeaponAnimation : MonoBehaviour
 	public void ShowNow()
 	{
 		graphics.enabled = true;
+		CancelInvoke("OnHidden");
 		Idle();
 	}
 	
 	public void HideNow()
 	{
 		target.Stop();
+		CancelInvoke("Idle");
 		
 		// Sampling the hide clip at its end puts the model in the hidden pose at once, without
 		// playback.

@@ -72,7 +72,7 @@ public class WeaponTests : GameTest
 		ai.dieScript = droid.AddComponent<DyingController>();
 		ai.dieScript.reviveTimeout = 1;
 		ai.voiceScript = droid.AddComponent<VoiceController>();
-		ai.voiceScript.attackSounds = new[] { Clip("growl", 1) };
+		ai.voiceScript.attackSounds = new[] { Clip("growl", 1) }; ai.voiceScript.idleSounds = new[] { Clip("hum", 1) };
 		ai.attackScript = droid.AddComponent<T>();
 		var aim = Obj("Aim", at + Vector3.up * 0.5f, droid.transform).transform;
 		aim.rotation = droid.transform.rotation;
@@ -153,9 +153,11 @@ public class WeaponTests : GameTest
 		Assert.False(test.graphics.enabled); Assert.False(test.target.IsPlaying("fire"));
 		Press(KeyCode.H); Click();
 		Assert.True(test.graphics.enabled); Assert.True(test.target.IsPlaying("fire"));
-		Press(KeyCode.K);
-		Assert.False(test.graphics.enabled);
+		Press(KeyCode.K); Run(0.6f);
+		Assert.False(test.graphics.enabled); Assert.False(test.target.IsPlaying("idle"));
 		Press(KeyCode.J);
+		Assert.True(test.graphics.enabled);
+		Press(KeyCode.H); Press(KeyCode.J); Run(0.6f);
 		Assert.True(test.graphics.enabled);
 	}
 
@@ -226,12 +228,13 @@ public class WeaponTests : GameTest
 		gun.delay.sound = Clip("charge", 1); gun.shot.sound = Clip("shot", 1); gun.cooldown.sound = Clip("cool", 1);
 		var laser = gun.forward.GetComponent<LaserRayController>();
 		var line = gun.positions[0].GetComponent<LineRenderer>();
+		var glow = Obj("Glow", default(Vector3), gun.positions[0]);
 		Assert.False(line.enabled);
 
 		Input.SetMouseButton(0, true); Frames(2);
 		Assert.Equal("charge", gun.audio.clip.name); Assert.False(laser.enabled);
 		Run(0.2f);
-		Assert.Equal("shot", gun.audio.clip.name); Assert.True(line.enabled);
+		Assert.Equal("shot", gun.audio.clip.name); Assert.True(line.enabled); Assert.True(glow.active);
 		Assert.Equal(gun.positions[0].position, line.GetPosition(0)); Assert.Equal(7.5f, line.GetPosition(1).z, 3);
 		var fx = (ParticleSystem)Object.FindObjectOfType(typeof(ParticleSystem));
 		Assert.Equal(7.5f, fx.transform.position.z, 3); Assert.Equal(Vector3.back, fx.transform.forward); Assert.True(fx.isPlaying);
@@ -297,7 +300,7 @@ public class WeaponTests : GameTest
 		Assert.Null(Object.FindObjectOfType(typeof(ParticleSystem)));
 
 		var hit = ShotHandler.CameraHit();
-		wall.transform.position += Vector3.forward;
+		wall.transform.position += Vector3.forward; ShotHandler.Hit(new Vector3(3, 1, 0), Vector3.down);
 		Assert.Equal(hit.point, ShotHandler.CameraHit().point);
 		Frames();
 		Assert.Equal(8.5f, ShotHandler.CameraHit().point.z, 3);
@@ -349,7 +352,7 @@ public class WeaponTests : GameTest
 		Assert.True(ai.playerTrigger.enabled); Assert.Equal(S.Opening, ai.state);
 
 		Move(player, 0, 0, 0.03f);
-		Assert.Equal(S.Closing, ai.state); Assert.True(ai.animation.IsPlaying("close"));
+		Assert.Equal(S.Closing, ai.state); Assert.True(ai.animation.IsPlaying("close")); Assert.Equal("hum", ai.audio.clip.name);
 		Run(1);
 		Assert.Equal(S.Idle, ai.state); Assert.False(ai.hitCollider.enabled);
 		Assert.Equal(1, head.GetFloat("_RimScale"), 3);
@@ -381,20 +384,22 @@ public class WeaponTests : GameTest
 	}
 
 	[Fact]
-	public void J37_A_droid_cannot_die_while_opening_nor_be_hit_or_woken_while_dead()
+	public void J37_A_droid_dies_while_opening_and_cannot_be_hit_or_woken_while_dead_nor_open_after_it_closes()
 	{
 		var player = Player();
-		var ai = Droid<FloorDroidAttack>(new Vector3(0, 0.5f, 20), 180);
-		((FloorDroidAttack)ai.attackScript).sensorArea = ai.playerTrigger;
+		var ai = Droid<DroidAttack>(new Vector3(0, 0.5f, 20), 180);
+		((DroidAttack)ai.attackScript).wheels = new[] { Wheel(ai.transform) };
 		ai.gameObject.active = true;
 		Run(0.6f); Move(player, 0, 17, 0.03f);
+		Move(player, 0, 0, 0.03f); Run(0.6f);
+		Assert.Equal(S.Idle, ai.state); Assert.False(ai.hitCollider.enabled); Assert.False(ai.attackScript.weaponScript.enabled);
+		Move(player, 0, 17, 0.03f);
 		ai.SendMessage("OnHit", 100);
-		Assert.Equal(S.Opening, ai.state);
-		Run(0.6f);
-		ai.SendMessage("OnHit", 10);
 		Assert.Equal(S.Dead, ai.state);
+		Run(0.6f);
 		ai.SendMessage("OnHit", 10); ai.SendMessage("Attack");
-		Assert.Equal(-10, ai.healthScript.health); Assert.Equal(S.Dead, ai.state); Assert.False(ai.attackScript.enabled);
+		Assert.Equal(0, ai.healthScript.health); Assert.Equal(S.Dead, ai.state); Assert.False(ai.attackScript.enabled);
+		Assert.False(ai.hitCollider.enabled); Assert.False(ai.attackScript.weaponScript.enabled);
 	}
 
 	[Fact]
