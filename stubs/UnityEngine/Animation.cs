@@ -304,8 +304,8 @@ namespace UnityEngine {
 			object box = Get(mem, target);
 			if (box == null) return;
 			foreach (var kv in ch) {
-				var f2 = Member(box.GetType(), kv.Key);
-				if (f2 != null) Set(f2, box, Mix(ToFloat(Get(f2, box)), kv.Value));
+				var part = Member(box.GetType(), kv.Key);
+				if (part != null) Set(part, box, Mix(ToFloat(Get(part, box)), kv.Value));
 			}
 			if (box is Quaternion q) {
 				float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
@@ -324,7 +324,7 @@ namespace UnityEngine {
 			const BindingFlags bf = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			foreach (var cand in new[] { name, n }) {
 				for (var t = type; t != null && mi == null; t = t.BaseType) {
-					mi = (MemberInfo)t.GetField(cand, bf | BindingFlags.DeclaredOnly);
+					mi = t.GetField(cand, bf | BindingFlags.DeclaredOnly);
 					if (mi == null) { var p = t.GetProperty(cand, bf | BindingFlags.DeclaredOnly); if (p != null && p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0) mi = p; }
 				}
 				if (mi != null) break;
