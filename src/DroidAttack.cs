@@ -33,7 +33,7 @@ public class DroidAttack : AttackController {
 	/// at 0.6 seconds.
 	/// </summary>
 	protected override IEnumerator EnableCoroutine () {
-		AI.PowerTo(9f, 0.6f);
+		AI.PowerTo(BasicAI.RimScale_Attack, 0.6f);
 		yield return new WaitForSeconds(0.6f * colliderActivationRatio);
 		AI.hitCollider.enabled = true;
 		yield return new WaitForSeconds(0.6f*(1 - colliderActivationRatio));

@@ -14,10 +14,10 @@ public class DyingController : AIBehaviour {
 		// Waits for the die clip plus reviveTimeout, then plays revive and waits a fixed second
 		// before handing control back.
 		Animator.Play(gameObject, "die");
-		AI.PowerTo(0f);
+		AI.PowerTo(BasicAI.RimScale_Dead);
 		yield return new WaitForSeconds(animation.clip.length + reviveTimeout);
 		Animator.Play(gameObject, "revive");
-		AI.PowerTo(1f);
+		AI.PowerTo(BasicAI.RimScale_Idle);
 		yield return new WaitForSeconds(1f);
 		AI.OnRevive();
 		// Disables itself, so the next Die call can enable it and run the sequence again.

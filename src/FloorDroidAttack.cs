@@ -34,7 +34,7 @@ public class FloorDroidAttack : AttackController {
 	protected override IEnumerator EnableCoroutine () {
 		log ("WallDroidAttack : enable");
 		animation.CrossFade("open", 0.01f);
-		AI.PowerTo(9f);
+		AI.PowerTo(BasicAI.RimScale_Attack);
 		// Both waits use animation.clip, the default clip, which may not be the open clip.
 		yield return new WaitForSeconds(animation.clip.length * colliderActivationRatio);
 		AI.hitCollider.enabled = true;

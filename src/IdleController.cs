@@ -12,7 +12,7 @@ public class IdleController : AIBehaviour {
 		// The collider turns off partway through the close. OnIdle is called only at the end of
 		// the clip.
 		animation.CrossFade("close");
-		AI.PowerTo(1f);
+		AI.PowerTo(BasicAI.RimScale_Idle);
 		yield return new WaitForSeconds(animation.clip.length * colliderActivationRatio);
 		AI.hitCollider.enabled = false;
 		yield return new WaitForSeconds(animation.clip.length * (1f - colliderActivationRatio));

@@ -12,7 +12,7 @@ public class RetreatController : IdleController {
 	/// No close animation is played. Only the power and the collider follow toIdleTime.
 	/// </summary>
 	protected override IEnumerator EnableCoroutine() {
-		AI.PowerTo(1, toIdleTime);
+		AI.PowerTo(BasicAI.RimScale_Idle, toIdleTime);
 		yield return new WaitForSeconds(toIdleTime * colliderActivationRatio);
 		AI.hitCollider.enabled = false;
 		yield return new WaitForSeconds(toIdleTime * (1 - colliderActivationRatio));

@@ -30,7 +30,7 @@ public class WallDroidAttack : AttackController {
 	protected override IEnumerator EnableCoroutine() {
 		log("WallDroidAttack : enable");
 		animation.CrossFade("open", 0.01f);
-		AI.PowerTo(9f);
+		AI.PowerTo(BasicAI.RimScale_Attack);
 		yield return new WaitForSeconds(animation.clip.length * colliderActivationRatio);
 		AI.hitCollider.enabled = true;
 		yield return new WaitForSeconds(animation.clip.length * (1f - colliderActivationRatio));
