@@ -122,9 +122,9 @@ public class CameraMover : MonoBehaviour
 	// moves the object to the start, in case we want to run through the movement later again
 	public void JumpToStart()
 	{
-		Transform lastPoint = path[0];
-		objectToMove.position = lastPoint.position;
-		objectToMove.rotation = lastPoint.rotation;
+		Transform firstPoint = path[0];
+		objectToMove.position = firstPoint.position;
+		objectToMove.rotation = firstPoint.rotation;
 	}
 	
 	private void OnStartMoving()

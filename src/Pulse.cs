@@ -24,12 +24,12 @@ public class Pulse : MonoBehaviour
 		}
 		else
 		{
-			DoStuff ();
+			Blink ();
 			curtime = 0f;
 		}
 	}
 	
-	void DoStuff ()
+	void Blink ()
 	{
 		// Flips the children's active state, so the beam blinks once per period; this object stays
 		// active, since an inactive object gets no Update to switch it back on.

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ScreenFader : MonoBehaviour {
 
 	bool fading = false;
-	float timeLeft = 0;
+	float timeElapsed = 0;
 	
 	public float TimeToFade = 1;
 	
@@ -19,21 +19,21 @@ public class ScreenFader : MonoBehaviour {
 		}
 		
 		
-		if(timeLeft >= TimeToFade){
+		if(timeElapsed >= TimeToFade){
 			fading = false;
 		}
 		
 		if(fading){
 			// Lerps from the current color each frame with a growing factor, so the fade eases out
 			// toward the target.
-			guiTexture.color = Color.Lerp(guiTexture.color, targetColor, timeLeft / TimeToFade);
-			timeLeft += Time.deltaTime;
+			guiTexture.color = Color.Lerp(guiTexture.color, targetColor, timeElapsed / TimeToFade);
+			timeElapsed += Time.deltaTime;
 		}
 		
 	}
 	
 	private void FadeIn () {
-		timeLeft = 0;
+		timeElapsed = 0;
 
 		targetColor = guiTexture.color;
 		// Fading in here darkens to 60% alpha; FadeOut clears to fully transparent.
@@ -42,7 +42,7 @@ public class ScreenFader : MonoBehaviour {
 	}
 	
 	private void FadeOut () {
-		timeLeft = 0;
+		timeElapsed = 0;
 
 		targetColor = guiTexture.color;
 		targetColor.a = 0;

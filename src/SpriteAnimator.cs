@@ -17,13 +17,12 @@ public class SpriteAnimator : MonoBehaviour {
 	}
 
     /// <summary>
-    /// The last two parameters are used as tile count and current index despite their names; the
-    /// caller passes all tiles and the index reached at fps tiles a second.
+    /// The caller passes all tiles and the index reached at fps tiles a second.
     /// </summary>
-    void SetAnimationSprite(int columns, int rows, int rowNumber, int columnNum, int Count, int fps) {
-        int index = fps;
+    void SetAnimationSprite(int columns, int rows, int rowNumber, int columnNum, int tileCount, int tileIndex) {
+        int index = tileIndex;
 
-        index %= Count;
+        index %= tileCount;
 
         //Size of every tile
         Vector2 size = new Vector2(1.0f / columns, 1.0f / rows);
