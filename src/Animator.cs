@@ -73,7 +73,7 @@ public class Animator : MonoBehaviour {
     private void SetCurve(ref AnimationClip clip, AnimationInfo info) {
         // Type names are resolved under the UnityEngine namespace, so an entry whose type is not
         // found is skipped without a curve.
-        if((object)Library.Command.GetType("UnityEngine." + info.type) != null) {
+        if(Library.Command.GetType("UnityEngine." + info.type) != null) {
             clip.SetCurve(info.path, Library.Command.GetType("UnityEngine." + info.type), info.property, info.curve);
 			// The clip's wrap mode follows the curve set last, so with several entries only the
 			// final curve's post-wrap mode counts.

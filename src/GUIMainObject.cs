@@ -391,7 +391,7 @@ public class GUIMainObject : Singleton<GUIMainObject>
 	{
 		if (canPause)
 		{
-			ShowGUIScene(0);
+			ShowGUIScene((int)GuiScenes.GuiIngameIntro);
 			vignette.active = true;
 			Cursor.Show(true);
 			Game.pause = true;
@@ -413,7 +413,7 @@ public class GUIMainObject : Singleton<GUIMainObject>
 	{
 		if (canPause)
 		{
-			HideGUIScene(0);
+			HideGUIScene((int)GuiScenes.GuiIngameIntro);
 			vignette.active = false;
 			Cursor.Show(false);
 			Game.pause = false;

@@ -9,7 +9,7 @@ public class MouseLookLerp : MonoBehaviour {
 	
 	public enum ActivateButton {
 		/// <summary>
-		/// None is cast to -1 for the input calls; line 855 then forces activation regardless.
+		/// None is cast to -1 for the input calls; LateUpdate then forces activation regardless.
 		/// </summary>
 		None = -1,
 		MouseLeft = 0,
@@ -36,9 +36,8 @@ public class MouseLookLerp : MonoBehaviour {
 		}
 		set
 		{
-			var v = value;
-			AngleX = v.x;
-			AngleY = v.y;
+			AngleX = value.x;
+			AngleY = value.y;
 		}
 	}
 	

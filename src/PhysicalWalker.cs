@@ -509,7 +509,7 @@ public class PhysicalWalker : UnityBehaviour
                         }
                         // The object the player is dragging is never taken as a platform. Without
                         // this the player could ride the object they are carrying.
-                        if (collision.transform as Transform != null && collision.transform.gameObject != GetComponent<PlayerLogic>().GetDraggedObject())
+                        if (collision.transform != null && collision.transform.gameObject != GetComponent<PlayerLogic>().GetDraggedObject())
                         {
                             if (platformControl.useParenting)
                             {
@@ -552,7 +552,7 @@ public class PhysicalWalker : UnityBehaviour
                     Vector3 verticalVelocity = Vector3.Project(lastFrameVelocity, gravityVector);
                     if (verticalVelocity.sqrMagnitude * 5 > 0.05f)
                         SendMessage("OnLand", verticalVelocity.magnitude);
-                    if (hit.transform as Transform != null && hit.transform.localScale == Vector3.one)
+                    if (hit.transform != null && hit.transform.localScale == Vector3.one)
                     {
                         transform.parent = hit.transform;
                     }
@@ -618,7 +618,7 @@ public class PhysicalWalker : UnityBehaviour
         foreach (ContactPoint contact in collision.contacts)
         {
             float angle = Vector3.Dot(contact.normal, transform.up);
-            if (angle < 0.2 && angle > -0.2)
+            if (angle < WALLANGLE && angle > -WALLANGLE)
             {
                 draw(contact.point, contact.normal, Color.cyan);
                 wallnormal = contact.normal;
